@@ -85,7 +85,7 @@ namespace Telsalin.AplSharp.Interpreter
         /// <param name="right">The right operand</param>
         /// <returns>The depth of right if left is the default argument,
         /// otherwise whether left and right match.</returns>
-        public static object Match(dynamic left, dynamic right)
+        public static dynamic Match(dynamic left, dynamic right)
         {
             // Used with only one argument, ≡ gives the depth of that argument instead of a match
             // result.

@@ -1,7 +1,4 @@
-using Telsalin.AplSharp.Interpreter.Core;
-using Telsalin.AplSharp.Interpreter.Linguistics;
 using Telsalin.AplSharp.Interpreter.Runtime;
-using Telsalin.AplSharp.Interpreter.Parsing;
 using System;
 
 namespace Telsalin.AplSharp.Interpreter

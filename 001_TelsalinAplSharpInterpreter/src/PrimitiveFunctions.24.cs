@@ -1,3 +1,4 @@
+using System;
 using Telsalin.AplSharp.Interpreter.Runtime;
 
 namespace Telsalin.AplSharp.Interpreter
@@ -6,12 +7,12 @@ namespace Telsalin.AplSharp.Interpreter
 	{
 		public static object _Maximum(IAplArray left, dynamic right)
 		{
-			return ScalarDyadicExtend(Maximum, left, right);
+			return ScalarDyadicExtend(new Func<object, object, object>(Maximum), left, right);
 		}
 
 		public static object _Maximum(dynamic left, IAplArray right)
 		{
-			return ScalarDyadicExtend(Maximum, left, right);
+			return ScalarDyadicExtend(new Func<object, object, object>(Maximum), left, right);
 		}
 
 		public static object _Maximum(IAplArray left, IAplArray right)

@@ -1,5 +1,4 @@
 using Telsalin.AplSharp.Interpreter.Runtime;
-using BigInt = Telsalin.AplSharp.Interpreter.Runtime.BigInt;
 namespace Telsalin.AplSharp.Interpreter
 {
    internal static partial class PrimitiveFunctions

@@ -9,7 +9,7 @@ namespace Telsalin.AplSharp.Interpreter
         /// <param name="left">The left argument; a missing left argument (monadic use) is a syntax error.</param>
         /// <param name="right">The right argument.</param>
         /// <returns>A boolean if both arguments are scalar, otherwise an <see cref="IAplArray"/>.</returns>
-        public static object NotEqual(object left, object right)
+        public static dynamic NotEqual(object left, object right)
         {
             // Casting to dynamic picks the IsDefaultArgument overload from the runtime type of
             // left, so the missing-argument marker is caught before any comparison is attempted.

@@ -139,5 +139,102 @@ namespace Telsalin.AplSharp.Interpreter
         {
             return ScalarDyadicExtend( new Func<object, object, object>( And ), left, right );
         }
+
+        /// <summary>
+        /// Dyadic APL "or": booleans combine logically, other numbers give their greatest common
+        /// divisor, arrays go element by element. Anything else raises a domain error.
+        /// </summary>
+        public static dynamic Or( dynamic a, dynamic b )
+        {
+            if( ( IsNumber( a ) || IsArray( a ) ) && ( IsNumber( b ) || IsArray( b ) ) )
+                return _Or( a, b );
+            throw new DomainErrorException();
+        }
+
+        private static bool _Or( bool a, bool b )
+        {
+            return a || b;
+        }
+
+        private static dynamic _Or( bool a, int b )
+        {
+            if( b == 0 )
+                return a;
+            if( b == 1 )
+                return true;
+            return MagicFunctions.Gcd.Call( a ? 1 : 0, b );
+        }
+
+        private static dynamic _Or( int a, bool b )
+        {
+            if( a == 0 )
+                return b;
+            if( a == 1 )
+                return true;
+            return MagicFunctions.Gcd.Call( a, b ? 1 : 0 );
+        }
+
+        private static dynamic _Or( bool a, double b )
+        {
+            if( _Equal( b, 0d ) )
+                return a;
+            if( _Equal( b, 1d ) )
+                return true;
+            return MagicFunctions.Gcd.Call( a ? 1.0 : 0.0
+                , b );
+        }
+
+        private static dynamic _Or( double a, bool b )
+        {
+            if( _Equal( a, 0d ) )
+                return b;
+            if( _Equal( a, 1d ) )
+                return true;
+            return MagicFunctions.Gcd.Call( a
+                , b ? 1.0 : 0.0 );
+        }
+
+        private static dynamic _Or( int a, int b )
+        {
+            if( a == 0 && b == 0 )
+                return false;
+            if( ( a == 0 || a == 1 ) && ( b == 0 || b == 1 ) )
+                return true;
+            return MagicFunctions.Gcd.Call( a, b );
+        }
+
+        private static dynamic _Or( double a, int b )
+        {
+            return _Or( a, (double)b );
+        }
+
+        private static dynamic _Or( int a, double b )
+        {
+            return _Or( (double)a, b );
+        }
+
+        private static dynamic _Or( double a, double b )
+        {
+            bool aIsBoolean = _Equal( a, 0d ) || _Equal( a, 1d );
+            bool bIsBoolean = _Equal( b, 0d ) || _Equal( b, 1d );
+            if( aIsBoolean && bIsBoolean )
+                return _Equal( a, 1d ) || _Equal( b, 1d );
+            return MagicFunctions.Gcd.Call( a, b );
+        }
+
+        private static dynamic _Or( IAplArray left, IAplArray right )
+        {
+            return ScalarDyadicExtend( new Func<object, object, object>( Or ), left, right );
+        }
+
+        private static dynamic _Or( dynamic left, IAplArray right )
+        {
+            return ScalarDyadicExtend( new Func<object, object, object>( Or ), left, right );
+        }
+
+        private static dynamic _Or( IAplArray left, dynamic right )
+        {
+            return ScalarDyadicExtend( new Func<object, object, object>( Or ), left, right );
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace Telsalin.AplSharp.Interpreter
 
                 // Pairing and any extension of the two arguments to a common shape are left to
                 // ScalarExtension; this method only validates.
-                return ScalarDyadicExtend(function.Call, leftArgument, rightArgument);
+                return ScalarDyadicExtend(new Func<object, object, object>(function.Call), leftArgument, rightArgument);
             }
             else
             {
@@ -80,14 +80,14 @@ namespace Telsalin.AplSharp.Interpreter
 
                 // The argument reaches MonadicScalarExtend as an IAplArray through dynamic
                 // binding; a non-array value would fail at run time there.
-                return MonadicScalarExtend(function.Call, rightArgument);
+                return MonadicScalarExtend(new Func<object, object>(function.Call), rightArgument);
             }
             // Derived function
             else if(operand is CurriedAplFunction)
             {
                 CurriedAplFunction function = (CurriedAplFunction)operand;
 
-                return MonadicScalarExtend(function.CallFunction, rightArgument);
+                return MonadicScalarExtend(new Func<object, object>(function.CallFunction), rightArgument);
             }
             else
             {

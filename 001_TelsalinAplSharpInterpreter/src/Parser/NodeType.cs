@@ -176,7 +176,9 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
         OperatorReturningMonadicFunction            = 61,
 
-        OperatorReturningDyadicFunction             = 62
+        OperatorReturningDyadicFunction             = 62,
+
+        MonadicProcedureHeader                      = 63
 
         #endregion
     }

@@ -2,7 +2,7 @@ using System;
 
 namespace Telsalin.AplSharp.Interpreter.Runtime
 {
-    internal class AplMath
+    internal static class AplMath
     {
         public const double ComparisonTolerance = 1e-14;
         public const double IntegerTolerance = 1e-14;
@@ -50,13 +50,13 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
             return x <= a && x >= b;
         }
 
-        public static double IntegerNearestTo(double a)
+        public static double IntegerNearestTo(this double a)
         {
             // This rounds down with tolerance rather than to the closest integer, so 2.7 gives 2.
             return TolerantFloor(a, IntegerTolerance);
         }
 
-        public static bool IsANearInteger(double a)
+        public static bool IsANearInteger(this double a)
         {
             return IsIntegralWithin(a, IntegerTolerance);
         }
