@@ -191,10 +191,11 @@ namespace Telsalin.AplSharp.Interpreter
                     parsedExpression.Left.Right != null &&
                     parsedExpression.Left.Right.Text == UserProcedure.ThisFunctionName)
                 {
-                    // The right argument is evaluated and stored before the left, so the left
-                    // expression already sees the new right argument value.
-                    context.SetValue(UserProcedure.RightArgumentName, WalkTree(parsedExpression.Right, context));
+                    // The right argument is evaluated before the left, and both before either is
+                    // stored, so the left expression still sees this pass's arguments.
+                    var rightArgument = WalkTree(parsedExpression.Right, context);
                     context.SetValue(UserProcedure.LeftArgumentName, WalkTree(parsedExpression.Left.Left, context));
+                    context.SetValue(UserProcedure.RightArgumentName, rightArgument);
                     context.DoTailRecursion = true;
                     context.LastExpressionInProcedure = false;
                     return null;

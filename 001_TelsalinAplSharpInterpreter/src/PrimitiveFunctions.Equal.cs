@@ -12,6 +12,10 @@ namespace Telsalin.AplSharp.Interpreter
         public static dynamic Equal(dynamic left, dynamic right)
         {
             if (IsDefaultArgument(left)) throw new SyntaxErrorException();
+            // A char converts implicitly to int and double, so beside anything but an array it is
+            // kept from the numeric overloads and compared as an object.
+            if ((left is char && !(right is IAplArray)) || (right is char && !(left is IAplArray)))
+                return _Equal((object)left, (object)right);
             // The dynamic arguments pick the _Equal overload from their runtime types.
             return _Equal(left, right);
         }

@@ -17,11 +17,12 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
         /// <summary>
         /// Item is dynamic, so the _Format overload is chosen at run time from the item's actual
         /// type. A null is cast to object to pick the null-handling overload, since a bare null
-        /// would not bind to one type.
+        /// would not bind to one type. The test itself is made on object, so that it is a
+        /// reference test and no array's operator == is bound to it.
         /// </summary>
         private static string StaticFormat(dynamic item)
         {
-            if (item == null)
+            if ((object)item == null)
                 return _Format((object)null);
 
             return _Format(item);
@@ -52,7 +53,9 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
         {
             // Both infinities format alike, because the sign is dropped.
             if (double.IsInfinity(item)) return "∞";
-            string s = item.ToString(CultureInfo.InvariantCulture);
+            // 15 significant digits, as double.ToString() gave before .NET Core 3.0 made it the
+            // shortest round trip.
+            string s = item.ToString("G15", CultureInfo.InvariantCulture);
             s = s.Replace('-', '¯');
             // An exponent appears as E5 and not E+5; a negative exponent becomes E¯5 through the
             // earlier replacement.
