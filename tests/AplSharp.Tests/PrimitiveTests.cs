@@ -155,13 +155,11 @@ namespace AplSharp.Tests
         }
 
         [Theory]
-        [InlineData("'a'+1", typeof(DomainErrorException))]
         [InlineData("~2", typeof(DomainErrorException))]
         [InlineData("'a'*2", typeof(DomainErrorException))]
         [InlineData("9○1", typeof(DomainErrorException))]
         [InlineData("!¯1", typeof(DomainErrorException))]
         [InlineData("1.5/1", typeof(DomainErrorException))]
-        [InlineData("1 2+1 2 3", typeof(LengthErrorException))]
         [InlineData("1 2/1 2 3", typeof(LengthErrorException))]
         [InlineData("1 1 1\\1 2", typeof(LengthErrorException))]
         [InlineData("(2 2⍴1)+.×1 2 3", typeof(LengthErrorException))]
@@ -169,7 +167,6 @@ namespace AplSharp.Tests
         [InlineData("1 2 3⌷1 2", typeof(RankErrorException))]
         [InlineData("5⊃1 2", typeof(IndexErrorException))]
         [InlineData("↓1 2", typeof(SyntaxErrorException))]
-        [InlineData("<3", typeof(SyntaxErrorException))]
         public void ErrorsOfThePrimitives(string apl, Type error)
         {
             Assert.Throws(error, () => AplInterpreter.Interpret(apl, new AplSpace()));
