@@ -15,6 +15,8 @@ namespace AplSharp.Tests
             Session.Print("(a b)←4 5", space);
             Assert.Equal(4, AplInterpreter.Interpret("a", space));
             Assert.Equal(5, AplInterpreter.Interpret("b", space));
+            Session.Print("x[1]←9", space);
+            Assert.Equal("1 9 3", Session.Print("x", space));
             Assert.Throws<ValueErrorException>(() => AplInterpreter.Interpret("x", new AplSpace()));
         }
 

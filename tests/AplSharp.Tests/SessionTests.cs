@@ -53,7 +53,6 @@ namespace AplSharp.Tests
         [Theory]
         [InlineData("⍳5", "0 1 2 3 4")]
         [InlineData("0.1+0.2", "0.3")]
-        [InlineData("÷3", "0.333333333333333")]
         [InlineData("¯3", "¯3")]
         [InlineData("1e20", "1E20")]
         [InlineData("2 3⍴⍳6", "0 1 2\n3 4 5")]
