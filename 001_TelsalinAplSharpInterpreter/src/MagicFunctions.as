@@ -33,7 +33,7 @@ ScanFirst←{⍺ {f} ⍵ →
   n←↑⍴⍵ ⋄ s←DropFirst ⍴⍵
   n=0: ⍵
   R←(n,Prod s)⍴⍵
-  (⍴⍵)⍴⊃{f ReduceFirst ((⍵+1),Prod s)⍴R}¨⍳n}
+  (⍴⍵)⍴Mix {f ReduceFirst ((⍵+1),Prod s)⍴R}¨⍳n}
 Scan←{⍺ {f} ⍵ → 0=Rk ⍵: ⍵ ⋄ ⍉ f ScanFirst ⍉⍵}
 
 ⍝ ∘.f: every pair, shape (⍴⍺),⍴⍵

@@ -193,14 +193,7 @@ namespace System.Windows
                 if (type != null)
                     return Activator.CreateInstance(type);
             }
-            throw new XamlParseException("Unknown element " + name);
-        }
-    }
-
-    public class XamlParseException : Exception
-    {
-        public XamlParseException(string message) : base(message)
-        {
+            throw new InvalidOperationException("Unknown XAML element " + name);
         }
     }
 }

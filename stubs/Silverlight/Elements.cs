@@ -15,11 +15,7 @@ namespace System.Windows
 
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
 
-    public class SizeChangedEventArgs : RoutedEventArgs
-    {
-    }
-
-    public class RoutedEventArgs : EventArgs
+    public class SizeChangedEventArgs : EventArgs
     {
     }
 
@@ -77,7 +73,7 @@ namespace System.Windows.Controls
 {
     public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
 
-    public class TextChangedEventArgs : RoutedEventArgs
+    public class TextChangedEventArgs : EventArgs
     {
     }
 
@@ -280,7 +276,7 @@ namespace System.Windows.Input
 
     public delegate void KeyEventHandler(object sender, KeyEventArgs e);
 
-    public class KeyEventArgs : RoutedEventArgs
+    public class KeyEventArgs : EventArgs
     {
         public KeyEventArgs(Key key)
         {
