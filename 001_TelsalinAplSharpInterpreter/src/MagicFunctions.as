@@ -89,6 +89,8 @@ ScalarPervade←{⍺ {f} ⍵ →
 Prototype←{↑0⍴,⍵}
 ⍝ ⍵ given rank ⍺ at least, by leading axes of length 1
 AtLeastRank←{(Rk ⍵)≥⍺: ⍵ ⋄ (((⍺-Rk ⍵)⍴1),⍴⍵)⍴⍵}
+⍝ A single major cell repeated to ⍺ cells; any other ⍵ as it is
+Spread←{(1=↑⍴⍵)∧⍺≠1: (⍺,DropFirst ⍴⍵)⍴⍵ ⋄ ⍵}
 ⍝ ⍺ items taken along the first axis: from the front when ⍺≥0, from the back when ⍺<0
 TakeFirst←{n←↑⍴⍵ ⋄ s←DropFirst ⍴⍵ ⋄ m←Prod s ⋄ R←(n,m)⍴⍵ ⋄ a←|⍺ ⋄ k←a⌊n
   fill←((a-k),m)⍴⊂Prototype ⍵
@@ -149,9 +151,9 @@ Rotate←{⍺ IsFunction 0: ⍉ RotateFirst ⍉⍵ ⋄ ⍉ (⍉⍺) RotateFirst 
 ⍝ ⍺/ and ⍺⌿: each item repeated ⍺ times, along the last and the first axis
 ReplicateFirst←{⍺ IsFunction 0: Throw SyntaxError
   c←,⍺ ⋄ x←1 AtLeastRank ⍵
-  x←(Len c) {(1=↑⍴⍵)∧⍺≠1: (⍺,DropFirst ⍴⍵)⍴⍵ ⋄ ⍵} x
+  x←(Len c) Spread x
   n←↑⍴x ⋄ s←DropFirst ⍴x ⋄ m←Prod s
-  c←n {1=Len ⍵: ⍺⍴⍵ ⋄ ⍵} c
+  c←n Spread c
   n≠Len c: Throw LengthError
   ∨/(c<0)∨c≠⌊c: Throw DomainError
   i←↑,/(⊂⍬),c {⍺⍴⍵}¨⍳n
@@ -162,7 +164,7 @@ Replicate←{⍺ IsFunction 0: Throw SyntaxError ⋄ ⍉ ⍺ ReplicateFirst ⍉ 
 ExpandFirst←{⍺ IsFunction 0: Throw SyntaxError
   b←,⍺ ⋄ ∨/(b≠0)∧b≠1: Throw DomainError
   x←1 AtLeastRank ⍵ ⋄ k←+/b
-  x←k {(1=↑⍴⍵)∧⍺≠1: (⍺,DropFirst ⍴⍵)⍴⍵ ⋄ ⍵} x
+  x←k Spread x
   n←↑⍴x ⋄ s←DropFirst ⍴x ⋄ m←Prod s
   n≠k: Throw LengthError
   R←((n+1),m)⍴(,x),m⍴⊂Prototype x
@@ -172,7 +174,7 @@ Expand←{⍺ IsFunction 0: Throw SyntaxError ⋄ ⍉ ⍺ ExpandFirst ⍉ 1 AtLe
 
 ⍝ Dyadic ⊂: a new item where ⍺ rises; items where ⍺ is 0 are left out
 Partition←{1≠Rk ⍵: Throw RankError
-  a←(Len ⍵) {1=Len ⍵: ⍺⍴⍵ ⋄ ⍵} ,⍺
+  a←(Len ⍵) Spread ,⍺
   (Len a)≠Len ⍵: Throw LengthError
   ids←+\a>(0,DropLast a) ⋄ keep←a>0 ⋄ v←⍵
   {(keep∧ids=⍵)/v}¨1+⍳↑⌈/0,ids}
