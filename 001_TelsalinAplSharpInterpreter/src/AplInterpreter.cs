@@ -1276,13 +1276,16 @@ namespace Telsalin.AplSharp.Interpreter
         private static object InterpretProcedureDefinition(Node node, AplContext context)
         {
             object procedure;
-            if (!UserProcedures.TryGetValue(node, out procedure))
+            lock (UserProcedures)
             {
-                procedure = new UserProcedure(node, context).ToAplProcedure();
-                //Don't cache the definition if it is being defined within another function - we depend on a different value for ∇
-                if (!context.Contains(UserProcedure.ThisFunctionName))
+                if (!UserProcedures.TryGetValue(node, out procedure))
                 {
-                    UserProcedures.Add(node, procedure);
+                    procedure = new UserProcedure(node, context).ToAplProcedure();
+                    //Don't cache the definition if it is being defined within another function - we depend on a different value for ∇
+                    if (!context.Contains(UserProcedure.ThisFunctionName))
+                    {
+                        UserProcedures.Add(node, procedure);
+                    }
                 }
             }
 
@@ -1303,8 +1306,8 @@ namespace Telsalin.AplSharp.Interpreter
         private static AplArray EmptyCharacterVector = AplArray.NewEmptyVector(' ');
         
         /// <summary>
-        /// Shared across all contexts and threads; it is a plain Dictionary, so evaluations running
-        /// in the background at the same time all use it.
+        /// Shared across all contexts and threads, so evaluations running in the background at the
+        /// same time all use it; every use holds its lock.
         /// </summary>
         private static Dictionary<Node, object> UserProcedures = new Dictionary<Node, object>();
 

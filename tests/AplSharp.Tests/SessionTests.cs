@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.ComponentModel;
 using System.Threading;
+using System.Threading.Tasks;
 using Telsalin.AplSharp.Interpreter;
 using Telsalin.AplSharp.Interpreter.Runtime;
 using Xunit;
@@ -78,6 +80,19 @@ namespace AplSharp.Tests
             Assert.Equal(error, completed.Error?.GetType());
             if (error == null)
                 Assert.Equal(result, completed.Result);
+        }
+
+        [Fact]
+        public void EvaluationsDefineProceduresAtOnce()
+        {
+            var errors = new ConcurrentQueue<Exception>();
+            Parallel.For(0, 8, worker =>
+            {
+                for (int i = 0; i < 3000; i++)
+                    try { AplInterpreter.Interpret("f←{⍵+" + i + "}", new AplSpace()); }
+                    catch (Exception e) { errors.Enqueue(e); }
+            });
+            Assert.Empty(errors);
         }
     }
 }
