@@ -38,9 +38,10 @@ namespace Telsalin.AplSharp.Interpreter
                 case NodeType.ProcedureDefinition:
                 case NodeType.Parenthesis:
                 case NodeType.Expression:
-                    // These node kinds are evaluated at the moment they are read, so calling Peek
-                    // and then Pop evaluates the same node twice.
+                    // These node kinds are evaluated at the moment they are read. The value then
+                    // stands in the node's place, so a Peek and then a Pop evaluate it once.
                     node = new RuntimeValueNode(node, AplInterpreter.WalkTree(node, Context));
+                    TopNode = TopNode.NodeType == NodeType.Expression ? new Node(NodeType.Expression, TopNode.DebugInfo, TopNode.Left, node) : node;
                     break;
                 case NodeType.Zilde:
                     break;
@@ -54,17 +55,19 @@ namespace Telsalin.AplSharp.Interpreter
 
         private int CountNodes()
         {
-            // The count starts at 1 and is incremented before the first check, so a single bare
-            // node counts as 2.
+            // Each link holds one item in Right, and a bare node below the last link is one more
+            // item. A bare node alone is itself the one item.
             Node node = TopNode;
-            int count = 1;
+            if (node.NodeType != NodeType.Expression)
+                return 1;
+            int count = 0;
             while (true)
             {
                 count++;
                 if (node.Left != null && node.Left.NodeType == NodeType.Expression)
                     node = node.Left;
                 else
-                    return count;
+                    return node.Left == null ? count : count + 1;
             }
         }
 
