@@ -70,7 +70,9 @@ namespace Telsalin.AplSharp.Interpreter
     {
       // Passing a dynamic argument makes overload selection happen at run time. Any IAplArray
       // takes the array overload; every other value, including null, falls to the object overload
-      // and has rank 0.
+      // and has rank 0. A bare null would bind to the array overload, so it is cast to object.
+      if ((object)value == null)
+        return _Rank((object)null);
       return _Rank(value);
     }
 
@@ -154,9 +156,8 @@ namespace Telsalin.AplSharp.Interpreter
       if (AplMath.IsANearInteger(value)) 
       {
         double nearest = AplMath.IntegerNearestTo(value);
-        // Both bounds are strict, so a value that rounds to exactly Int32.MaxValue or
-        // Int32.MinValue is rejected with a domain error instead of being returned.
-        if (nearest < Int32.MaxValue && nearest > Int32.MinValue)
+        // Both bounds are inclusive, so Int32.MaxValue and Int32.MinValue are returned.
+        if (nearest <= Int32.MaxValue && nearest >= Int32.MinValue)
           return (int) nearest;
       }
       // This is reached both for values that are not near an integer, such as 2.5, and for
@@ -239,7 +240,9 @@ namespace Telsalin.AplSharp.Interpreter
     {
       // Dispatches on the runtime type: numbers and booleans give 0, a char gives a blank, a
       // string gives an empty string, an array asks for its own prototypical element, and anything
-      // else gives null.
+      // else gives null. A bare null would not bind to one type, so it is cast to object.
+      if ((object)value == null)
+        return _PrototypeOf((object)null);
       return _PrototypeOf(value);
     }
 

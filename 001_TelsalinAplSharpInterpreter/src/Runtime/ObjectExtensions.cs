@@ -102,7 +102,7 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
         }
 
         /// <summary>
-        /// A plain scalar reports 0 here instead of 1.
+        /// A plain scalar holds one item.
         /// </summary>
         internal static int Count(this object value)
         {
@@ -114,7 +114,7 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
                 return array.Count;
             }
             else
-                return 0;
+                return 1;
         }
 
         /// <summary>
