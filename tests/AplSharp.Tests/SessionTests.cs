@@ -58,6 +58,7 @@ namespace AplSharp.Tests
         [InlineData("¯3", "¯3")]
         [InlineData("1e20", "1E20")]
         [InlineData("2 3⍴⍳6", "0 1 2\n3 4 5")]
+        [InlineData("2 2⍴'ab',1 2", "a b\n1 2")]
         [InlineData("'abc'", "abc")]
         [InlineData("(1 2)(3 4)", " 1 2  3 4 ")]
         [InlineData("+", "+")]

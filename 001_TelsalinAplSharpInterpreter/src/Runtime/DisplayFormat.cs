@@ -51,8 +51,8 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
         }
         private static string _Format(double item)
         {
-            // Both infinities format alike, because the sign is dropped.
-            if (double.IsInfinity(item)) return "∞";
+            // Negative infinity takes the high minus, as other negative numbers do.
+            if (double.IsInfinity(item)) return item < 0 ? "¯∞" : "∞";
             // 15 significant digits, as double.ToString() gave before .NET Core 3.0 made it the
             // shortest round trip.
             string s = item.ToString("G15", CultureInfo.InvariantCulture);
@@ -292,7 +292,8 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
                 DisplayCell previousCell = new DisplayCell("", ColumnType.Normal);
                 for (int j = 0; j < cellRow.Length; j++)
                 {
-                    DisplayCell cell = cellRow[j];
+                    // Each cell is padded as its column's type, so a column keeps one spacing.
+                    DisplayCell cell = new DisplayCell(cellRow[j].Content, columnType[j]);
 
                     string paddedCellOutput = PadCell(
                         thisCell: cell,
@@ -310,15 +311,12 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
                 if (i < cellTable.Length - 1)
                 {
                     formattedArray.Append('\n');
-                    if (i > 0)
+                    for (int j = 0; j < subRowSpacing.Length; j++)
                     {
-                        for (int j = 0; j < subRowSpacing.Length; j++)
-                        {
-                            // An extra blank line follows each full slice, and one more for each
-                            // enclosing slice that also ends there; for shape 2 3 4, one blank
-                            // line follows the third row.
-                            if ((i + 1) % subRowSpacing[j] == 0) formattedArray.Append('\n');
-                        }
+                        // An extra blank line follows each full slice, and one more for each
+                        // enclosing slice that also ends there; for shape 2 3 4, one blank
+                        // line follows the third row.
+                        if ((i + 1) % subRowSpacing[j] == 0) formattedArray.Append('\n');
                     }
                 }
             }
