@@ -217,7 +217,6 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
             var thisOperator = ToAplProcedure() as AplDyadicOperator;
             localContext.SetValue(ThisOperatorName, thisOperator);
 
-            localContext.SetValue("blah", thisOperator);
             return RunProcedure(localContext, thisOperator.Call(leftOperand, rightOperand), leftArgument, rightArgument);
         }
 
