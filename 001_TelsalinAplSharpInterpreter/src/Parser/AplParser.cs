@@ -71,8 +71,9 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                         || MatchBrackets(right, ref rightNode, currentNode, leftNode, NodeType.OpenBrace, NodeType.CloseBrace, NodeType.ProcedureDefinition))
                     {
                         // MatchBrackets may replace rightNode with a combined node. That node goes
-                        // back onto tokens so it is reconsidered as a single operand.
-                        tokens.Push(rightNode);
+                        // back onto tokens so it is reconsidered as a single operand. With nothing
+                        // further left, the pair just formed on right goes back in its place.
+                        tokens.Push(rightNode.NodeType != NodeType.ParserEndstop ? rightNode : right.Pop());
                         // After a header is formed, the node that was waiting on right is moved
                         // back, so the header and the body that follows it become adjacent again.
                         if (rightNode.NodeType == NodeType.ProcedureHeader && right.Count > 0) { tokens.Push(right.Pop()); }
@@ -174,7 +175,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 // returned to right and not consumed.
                 if (currentNode.NodeType == closeType)
                 {
-                    leftNode = new Node(newType, DebugInformation.CombineDebugInformation(leftNode, rightNode), leftNode, currentNode);
+                    leftNode = new Node(newType, DebugInformation.CombineDebugInformation(leftNode, currentNode), leftNode, currentNode);
                     rightStack.Push(rightNode);
                     return true;
                 }

@@ -52,9 +52,8 @@ namespace Telsalin.AplSharp.Interpreter.Parser
             if (source != debug.Source)
                 return null;
             start = Math.Min(start, debug.StartPosition);
-            // start has already been lowered to the minimum here, so when the right span starts
-            // first the left end uses the new start rather than the original one.
-            count = Math.Max(start + count, debug.StartPosition + debug.Count) - start;
+            // The left span's end is taken from its own start, not from the lowered one.
+            count = Math.Max(left.DebugInfo.StartPosition + count, debug.StartPosition + debug.Count) - start;
             return new DebugInformation(source, start, count);
         }
     }

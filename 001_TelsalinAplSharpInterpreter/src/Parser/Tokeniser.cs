@@ -323,9 +323,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
             var length = this.GetLengthOfQuotedToken(quoteCharacter);
 
             // An opening quote at the end of the text gives length 1. An unclosed literal runs to
-            // the end of the text and does not end in the quote, so both cases become a syntax
+            // the end of the text and ends in no quote or in a doubled one: the quotes after the
+            // opening one close it only when they are odd in number. Both cases become a syntax
             // error over that span.
-            if (length < 2 || Text[this.Position + length - 1] != quoteCharacter)
+            var end = this.Position + length - 1;
+            while (end > this.Position && Text[end] == quoteCharacter)
+                end--;
+            if (length < 2 || (this.Position + length - 1 - end) % 2 == 0)
             {
                 this.AddNode(NodeType.SyntaxError, length);
                 return;
