@@ -27,11 +27,10 @@ namespace Telsalin.AplSharp.Interpreter
         private static object Interpret(string apl, AplContext context)
         {
             Node node = AplParser.Parse(apl);
-            // A syntax error becomes an empty statement list, so evaluation yields MissingValue
-            // rather than throwing.
+            // A syntax error is raised at once, as evaluating any other unparsable node does.
             if (node.NodeType == NodeType.SyntaxError)
             {
-                node = new Node(NodeType.ExpressionList, new DebugInformation(apl, 0, 0));
+                throw new SyntaxErrorException();
             }
 
             // In a session a single expression is wrapped in a list with a separator so it goes

@@ -40,17 +40,12 @@ namespace AplSharp.Tests
         [InlineData("(2 2⍴1)[1]", typeof(RankErrorException), "Rank error")]
         [InlineData("(⍳3)[5]", typeof(IndexErrorException), "Index error")]
         [InlineData("<3", typeof(SyntaxErrorException), "Syntax error")]
+        [InlineData("(1+2", typeof(SyntaxErrorException), "Syntax error")]
         [InlineData("1 2 3~2", typeof(NonceErrorException), "Nonce error: Without")]
         public void ErrorsComeOutAsTheirTypes(string apl, Type type, string message)
         {
             var error = Assert.Throws(type, () => AplInterpreter.Interpret(apl, new AplSpace()));
             Assert.Equal(message, error.Message);
-        }
-
-        [Fact]
-        public void AnUnparsableLineGivesNoValue()
-        {
-            Assert.Null(AplInterpreter.Interpret("(1+2", new AplSpace()));
         }
 
         [Theory]
