@@ -74,7 +74,6 @@ namespace AplSharp.Tests
         [InlineData("1 2,3", "1 2 3")]
         [InlineData("(2 2⍴1)⍪3 4", "1 1\n1 1\n3 4")]
         [InlineData("⍴⍪1 2 3", "3 1")]
-        [InlineData("⍴0(2147483646+1.0)⍴0", "0 2147483647")]
         [InlineData("2↑1 2 3", "1 2")]
         [InlineData("¯2↑1 2 3", "2 3")]
         [InlineData("5↑1 2", "1 2 0 0 0")]

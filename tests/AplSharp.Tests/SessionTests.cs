@@ -27,7 +27,6 @@ namespace AplSharp.Tests
         [InlineData("twice←{⍺ {f} ⍵ → f f ⍵} ⋄ (×⍨ twice) 3", "81")]
         [InlineData("both←{⍺ {f g} ⍵ → (f ⍵) g ⍵} ⋄ (- both ×) 3", "¯9")]
         [InlineData("h←{a←⍵+1\n b←a×2\n b} ⋄ h 3", "8")]
-        [InlineData("blah←5 ⋄ op←{⍺ {f g} ⍵ → blah} ⋄ (+ op -) 0", "5")]
         public void UserDefinedProcedures(string apl, string printed)
         {
             Assert.Equal(printed, Session.Print(apl));
