@@ -30,7 +30,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// GetBinding maps a (left, right) node pair to a strength and a result type. Strength -1
         /// marks an end stop, 0 means the pair does not bind, and higher values bind tighter.
         /// </summary>
-        internal static Node Parse(INodeStack tokens, Func<Node, Node, BundaGirthBinding> GetBinding, bool matchBrackets)
+        internal static Node Parse(INodeStack tokens, Func<Node, Node, Binding> GetBinding, bool matchBrackets)
         {
             switch (tokens.Count)
             {
@@ -81,8 +81,8 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                     }
                 }
 
-                BundaGirthBinding newLeftBinding = GetBinding(currentNode, leftNode);
-                BundaGirthBinding rightBinding = GetBinding(rightNode, currentNode);
+                Binding newLeftBinding = GetBinding(currentNode, leftNode);
+                Binding rightBinding = GetBinding(rightNode, currentNode);
 
                 // merge right binding is stronger, the newnode's on the right union will occupy 
                 // the leftNode (presumably) and rightNode is pushed back on tokens 
@@ -197,7 +197,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// switch gives the right node type. Any pair not listed binds with strength 0 as a
         /// SyntaxError, unless the right node is the end stop.
         /// </summary>
-        internal static BundaGirthBinding ExpressionBinding(Node left, Node right)
+        internal static Binding ExpressionBinding(Node left, Node right)
         {
             NodeType lN = ExpressionBindingTypeMap(left.NodeType);
             NodeType rN = ExpressionBindingTypeMap(right.NodeType);
@@ -207,21 +207,21 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Array:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
                         // Adjacent arrays bind at 5, above function application at 2 or 3, so a
                         // strand such as 1 2 3 is formed before a function applies to it.
-                        case NodeType.Array: return new BundaGirthBinding(5, NodeType.Array);
-                        case NodeType.Function: return new BundaGirthBinding(3, NodeType.MonadicFunction);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(3, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(3, NodeType.MonadicFunction);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(4, NodeType.Function);
+                        case NodeType.Array: return new Binding(5, NodeType.Array);
+                        case NodeType.Function: return new Binding(3, NodeType.MonadicFunction);
+                        case NodeType.MonadicFunction: return new Binding(3, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(3, NodeType.MonadicFunction);
+                        case NodeType.MonadicOperator: return new Binding(4, NodeType.Function);
                         // Dot and Index bind at 7, the strongest in this table, so indexing and
                         // dotted forms attach before anything else.
-                        case NodeType.Dot: return new BundaGirthBinding(7, NodeType.DottedExpression);
-                        case NodeType.Index: return new BundaGirthBinding(7, NodeType.Array);
+                        case NodeType.Dot: return new Binding(7, NodeType.DottedExpression);
+                        case NodeType.Index: return new Binding(7, NodeType.Array);
                         default: break;
                     }
 
@@ -229,15 +229,15 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Function:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(2, NodeType.Array);
-                        case NodeType.Function: return new BundaGirthBinding(1, NodeType.Function);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(1, NodeType.Function);
-                        case NodeType.Foperator: return new BundaGirthBinding(4, NodeType.Function);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(4, NodeType.Function);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(2, NodeType.Array);
+                        case NodeType.Function: return new Binding(1, NodeType.Function);
+                        case NodeType.MonadicFunction: return new Binding(1, NodeType.Function);
+                        case NodeType.Foperator: return new Binding(4, NodeType.Function);
+                        case NodeType.MonadicOperator: return new Binding(4, NodeType.Function);
                         default: break;
                     }
 
@@ -245,15 +245,15 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Foperator:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(1, NodeType.Function);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(4, NodeType.Function);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(4, NodeType.Function);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(1, NodeType.Function);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(4, NodeType.Function);
+                        case NodeType.MonadicOperator: return new Binding(4, NodeType.Function);
                         default: break;
                     }
 
@@ -261,15 +261,15 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.MonadicFunction:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(2, NodeType.Array);
-                        case NodeType.Function: return new BundaGirthBinding(1, NodeType.Function);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(1, NodeType.Function);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(4, NodeType.Function);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(2, NodeType.Array);
+                        case NodeType.Function: return new Binding(1, NodeType.Function);
+                        case NodeType.MonadicFunction: return new Binding(1, NodeType.Function);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(4, NodeType.Function);
                         default: break;
                     }
 
@@ -277,15 +277,15 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Jot:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.Function: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.Foperator: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(4, NodeType.Function);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.Function: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.MonadicFunction: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.Foperator: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.MonadicOperator: return new Binding(4, NodeType.Function);
                         default: break;
                     }
 
@@ -293,15 +293,15 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Dot:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
                         // This pair binds strongly (7), yet its result type is SyntaxError.
-                        case NodeType.Array: return new BundaGirthBinding(7, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(4, NodeType.MonadicOperator);
+                        case NodeType.Array: return new Binding(7, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(4, NodeType.MonadicOperator);
                         default: break;
                     }
 
@@ -309,16 +309,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.DottedExpression:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(6, NodeType.DyadicOperator);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(6, NodeType.Array);
-                        case NodeType.Function: return new BundaGirthBinding(6, NodeType.Function);
-                        case NodeType.Jot: return new BundaGirthBinding(6, NodeType.Jot);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(6, NodeType.MonadicFunction);
-                        case NodeType.Foperator: return new BundaGirthBinding(6, NodeType.Foperator);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(6, NodeType.MonadicOperator);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(6, NodeType.DyadicOperator);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(6, NodeType.Array);
+                        case NodeType.Function: return new Binding(6, NodeType.Function);
+                        case NodeType.Jot: return new Binding(6, NodeType.Jot);
+                        case NodeType.MonadicFunction: return new Binding(6, NodeType.MonadicFunction);
+                        case NodeType.Foperator: return new Binding(6, NodeType.Foperator);
+                        case NodeType.MonadicOperator: return new Binding(6, NodeType.MonadicOperator);
                         default: break;
                     }
 
@@ -326,16 +326,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.DyadicOperator:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.Function: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.Foperator: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.Jot: return new BundaGirthBinding(4, NodeType.MonadicOperator);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.Function: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.Foperator: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.MonadicFunction: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.Jot: return new Binding(4, NodeType.MonadicOperator);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -343,19 +343,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Assignment:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
                         // Assignment binds at 7 to anything on its right, so the assignment target
                         // is taken before the value expression is reduced.
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(7, NodeType.DyadicOperator);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(7, NodeType.Array);
-                        case NodeType.Function: return new BundaGirthBinding(7, NodeType.Function);
-                        case NodeType.Jot: return new BundaGirthBinding(7, NodeType.Jot);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(7, NodeType.MonadicFunction);
-                        case NodeType.Foperator: return new BundaGirthBinding(7, NodeType.Foperator);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(7, NodeType.MonadicOperator);
-                        case NodeType.Dot: return new BundaGirthBinding(7, NodeType.MonadicOperator);
+                        case NodeType.DyadicOperator: return new Binding(7, NodeType.DyadicOperator);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(7, NodeType.Array);
+                        case NodeType.Function: return new Binding(7, NodeType.Function);
+                        case NodeType.Jot: return new Binding(7, NodeType.Jot);
+                        case NodeType.MonadicFunction: return new Binding(7, NodeType.MonadicFunction);
+                        case NodeType.Foperator: return new Binding(7, NodeType.Foperator);
+                        case NodeType.MonadicOperator: return new Binding(7, NodeType.MonadicOperator);
+                        case NodeType.Dot: return new Binding(7, NodeType.MonadicOperator);
                         default: break;
                     }
 
@@ -363,17 +363,17 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Index:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
                         // This pair binds strongly (7), yet its result type is SyntaxError.
-                        case NodeType.Function: return new BundaGirthBinding(7, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(7, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -384,16 +384,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.ProcedureDefinition:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -401,16 +401,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Parenthesis:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -418,16 +418,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Expression:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -435,16 +435,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Guard:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -452,16 +452,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.ExpressionList:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -469,16 +469,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.MonadicOperator:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -486,16 +486,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.IndexedAssignment:
                     switch (rN)
                     {
-                        case NodeType.Expression: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Array: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Function: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Jot: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Foperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Array: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Function: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Jot: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Foperator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperator: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -505,7 +505,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
             // return from inside their own switch first.
             if (rN == NodeType.ParserEndstop)
                 return EndStop;
-            return new BundaGirthBinding(0, NodeType.SyntaxError);
+            return new Binding(0, NodeType.SyntaxError);
         }
 
         /// <summary>
@@ -536,7 +536,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// Binding table for statement structure: assignment, separators, guards and subscripts.
         /// Each whole operand is reduced to Expression by StructuralBindingTypeMap.
         /// </summary>
-        internal static BundaGirthBinding StructuralBinding(Node left, Node right)
+        internal static Binding StructuralBinding(Node left, Node right)
         {
             NodeType lN = StructuralBindingTypeMap(left.NodeType);
             NodeType rN = StructuralBindingTypeMap(right.NodeType);
@@ -549,16 +549,16 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                         // Assignment and indexing bind at 8, the strongest here. An
                         // ExpressionSeparator binds at 1, the weakest, so statements are split
                         // last.
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(8, NodeType.Assignment);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(1, NodeType.ExpressionList);
-                        case NodeType.Expression: return new BundaGirthBinding(7, NodeType.Expression);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(3, NodeType.ExpressionList);
+                        case NodeType.AssignmentArrow: return new Binding(8, NodeType.Assignment);
+                        case NodeType.ExpressionSeparator: return new Binding(1, NodeType.ExpressionList);
+                        case NodeType.Expression: return new Binding(7, NodeType.Expression);
+                        case NodeType.ExpressionList: return new Binding(3, NodeType.ExpressionList);
                         // Expression followed by Colon forms a Guard at 4. This binds more tightly
                         // than list building at 1 to 3, so a guard stays inside one statement.
-                        case NodeType.Colon: return new BundaGirthBinding(4, NodeType.Guard);
-                        case NodeType.SubscriptList: return new BundaGirthBinding(6, NodeType.SubscriptList);
-                        case NodeType.Index: return new BundaGirthBinding(8, NodeType.Expression);
-                        case NodeType.IndexedAssignment: return new BundaGirthBinding(8, NodeType.Assignment);
+                        case NodeType.Colon: return new Binding(4, NodeType.Guard);
+                        case NodeType.SubscriptList: return new Binding(6, NodeType.SubscriptList);
+                        case NodeType.Index: return new Binding(8, NodeType.Expression);
+                        case NodeType.IndexedAssignment: return new Binding(8, NodeType.Assignment);
                         default: break;
                     }
 
@@ -566,13 +566,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.AssignmentArrow:
                     switch (rN)
                     {
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionSeparator: return new Binding(0, NodeType.SyntaxError);
                         // A positive strength with a SyntaxError result. Used as the stronger
                         // pair, it marks the assignment arrow's left side as wrong.
-                        case NodeType.Expression: return new BundaGirthBinding(5, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(5, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -580,11 +580,11 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Colon:
                     switch (rN)
                     {
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Expression: return new BundaGirthBinding(4, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionSeparator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(4, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -592,13 +592,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.ExpressionSeparator:
                     switch (rN)
                     {
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(1, NodeType.ExpressionList);
-                        case NodeType.Expression: return new BundaGirthBinding(2, NodeType.ExpressionList);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(3, NodeType.ExpressionList);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.SubscriptList: return new BundaGirthBinding(5, NodeType.SubscriptList);
-                        case NodeType.Guard: return new BundaGirthBinding(2, NodeType.ExpressionList);
+                        case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionSeparator: return new Binding(1, NodeType.ExpressionList);
+                        case NodeType.Expression: return new Binding(2, NodeType.ExpressionList);
+                        case NodeType.ExpressionList: return new Binding(3, NodeType.ExpressionList);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.SubscriptList: return new Binding(5, NodeType.SubscriptList);
+                        case NodeType.Guard: return new Binding(2, NodeType.ExpressionList);
                         default: break;
                     }
 
@@ -606,13 +606,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.ExpressionList:
                     switch (rN)
                     {
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(3, NodeType.ExpressionList);
-                        case NodeType.Expression: return new BundaGirthBinding(3, NodeType.ExpressionList);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(3, NodeType.ExpressionList);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.SubscriptList: return new BundaGirthBinding(6, NodeType.SubscriptList);
-                        case NodeType.Guard: return new BundaGirthBinding(3, NodeType.ExpressionList);
+                        case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionSeparator: return new Binding(3, NodeType.ExpressionList);
+                        case NodeType.Expression: return new Binding(3, NodeType.ExpressionList);
+                        case NodeType.ExpressionList: return new Binding(3, NodeType.ExpressionList);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.SubscriptList: return new Binding(6, NodeType.SubscriptList);
+                        case NodeType.Guard: return new Binding(3, NodeType.ExpressionList);
                         default: break;
                     }
 
@@ -620,13 +620,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.SubscriptList:
                     switch (rN)
                     {
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(5, NodeType.SubscriptList);
-                        case NodeType.Expression: return new BundaGirthBinding(6, NodeType.SubscriptList);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(6, NodeType.SubscriptList);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.SubscriptList: return new BundaGirthBinding(6, NodeType.SubscriptList);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionSeparator: return new Binding(5, NodeType.SubscriptList);
+                        case NodeType.Expression: return new Binding(6, NodeType.SubscriptList);
+                        case NodeType.ExpressionList: return new Binding(6, NodeType.SubscriptList);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.SubscriptList: return new Binding(6, NodeType.SubscriptList);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -634,13 +634,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Guard:
                     switch (rN)
                     {
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(1, NodeType.ExpressionList);
-                        case NodeType.Expression: return new BundaGirthBinding(3, NodeType.Guard);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(3, NodeType.ExpressionList);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.SubscriptList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionSeparator: return new Binding(1, NodeType.ExpressionList);
+                        case NodeType.Expression: return new Binding(3, NodeType.Guard);
+                        case NodeType.ExpressionList: return new Binding(3, NodeType.ExpressionList);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.SubscriptList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -648,15 +648,15 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Assignment:
                     switch (rN)
                     {
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ExpressionSeparator: return new Binding(0, NodeType.SyntaxError);
                         // Assignment then Expression reduces back to Expression at strength 4, so
                         // a chained assignment can bind once more.
-                        case NodeType.Expression: return new BundaGirthBinding(4, NodeType.Expression);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.SubscriptList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(4, NodeType.Expression);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.SubscriptList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -667,13 +667,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                         // An Index followed by an arrow forms an IndexedAssignment at 8. This
                         // pairs with the Expression row, where IndexedAssignment forms an
                         // Assignment.
-                        case NodeType.AssignmentArrow: return new BundaGirthBinding(8, NodeType.IndexedAssignment);
-                        case NodeType.ExpressionSeparator: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Expression: return new BundaGirthBinding(7, NodeType.SyntaxError);
-                        case NodeType.ExpressionList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Colon: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.SubscriptList: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Guard: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.AssignmentArrow: return new Binding(8, NodeType.IndexedAssignment);
+                        case NodeType.ExpressionSeparator: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Expression: return new Binding(7, NodeType.SyntaxError);
+                        case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Colon: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.SubscriptList: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Guard: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -682,7 +682,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
             }
             if (rN == NodeType.ParserEndstop)
                 return EndStop;
-            return new BundaGirthBinding(0, NodeType.SyntaxError);
+            return new Binding(0, NodeType.SyntaxError);
         }
 
         /// <summary>
@@ -732,7 +732,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// Binding table for procedure headers. Every positive binding has strength 1, so reduction
         /// order comes from the row and column types and not from strength.
         /// </summary>
-        internal static BundaGirthBinding ProcedureHeaderBinding(Node left, Node right)
+        internal static Binding ProcedureHeaderBinding(Node left, Node right)
         {
             // A parenthesised group in a header counts as a Name on either side.
             NodeType lN = left.NodeType == NodeType.Parenthesis ? NodeType.Name : left.NodeType;
@@ -743,19 +743,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.OpenBrace:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(1, NodeType.MonadicOperatorHeader);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(1, NodeType.MonadicOperatorHeader);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(1, NodeType.MonadicOperatorHeader);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(1, NodeType.MonadicOperatorHeader);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -763,19 +763,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.LeftArgument:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(1, NodeType.DyadicProcedureHeader);
-                        case NodeType.Name: return new BundaGirthBinding(1, NodeType.DyadicProcedureHeader);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(1, NodeType.OperatorReturningDyadicFunction);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(1, NodeType.DyadicProcedureHeader);
+                        case NodeType.Name: return new Binding(1, NodeType.DyadicProcedureHeader);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(1, NodeType.OperatorReturningDyadicFunction);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -783,19 +783,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.Name:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(1, NodeType.DyadicProcedureHeader);
-                        case NodeType.Name: return new BundaGirthBinding(1, NodeType.DyadicProcedureHeader);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(1, NodeType.OperatorReturningDyadicFunction);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(1, NodeType.DyadicProcedureHeader);
+                        case NodeType.Name: return new Binding(1, NodeType.DyadicProcedureHeader);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(1, NodeType.OperatorReturningDyadicFunction);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -803,19 +803,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.DyadicProcedureHeader:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -823,19 +823,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.MonadicProcedureHeader:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -843,19 +843,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.OperatorReturningMonadicFunction:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -863,19 +863,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.OperatorReturningDyadicFunction:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -883,22 +883,22 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.MonadicOperatorHeader:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(1, NodeType.DyadicOperatorHeader);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(1, NodeType.DyadicOperatorHeader);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(1, NodeType.DyadicOperatorHeader);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(1, NodeType.DyadicOperatorHeader);
                         // Only the two operator header rows accept CloseBrace, which closes the
                         // operand part into OperatorHeader.
-                        case NodeType.CloseBrace: return new BundaGirthBinding(1, NodeType.OperatorHeader);
+                        case NodeType.CloseBrace: return new Binding(1, NodeType.OperatorHeader);
                         default: break;
                     }
 
@@ -906,20 +906,20 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.DyadicOperatorHeader:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.CloseBrace: return new BundaGirthBinding(1, NodeType.OperatorHeader);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.CloseBrace: return new Binding(1, NodeType.OperatorHeader);
                         default: break;
                     }
 
@@ -927,19 +927,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.OperatorHeader:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(1, NodeType.OperatorReturningMonadicFunction);
-                        case NodeType.Name: return new BundaGirthBinding(1, NodeType.OperatorReturningMonadicFunction);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(1, NodeType.OperatorReturningMonadicFunction);
+                        case NodeType.Name: return new Binding(1, NodeType.OperatorReturningMonadicFunction);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -947,19 +947,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.LeftOperand:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -967,19 +967,19 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 case NodeType.RightOperand:
                     switch (rN)
                     {
-                        case NodeType.LeftArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightArgument: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.Name: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.ProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicProcedureHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningMonadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorReturningDyadicFunction: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.MonadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.DyadicOperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.OperatorHeader: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.LeftOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
-                        case NodeType.RightOperand: return new BundaGirthBinding(0, NodeType.SyntaxError);
+                        case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.Name: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.ProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicProcedureHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningMonadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorReturningDyadicFunction: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.MonadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.DyadicOperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.OperatorHeader: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.LeftOperand: return new Binding(0, NodeType.SyntaxError);
+                        case NodeType.RightOperand: return new Binding(0, NodeType.SyntaxError);
                         default: break;
                     }
 
@@ -987,13 +987,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
             }
             if (rN == NodeType.ParserEndstop)
                 return EndStop;
-            return new BundaGirthBinding(0, NodeType.SyntaxError);
+            return new Binding(0, NodeType.SyntaxError);
         }
 
         /// <summary>
         /// Strength -1 is below every table entry, including 0, so a real neighbour is always
         /// preferred to the end stop.
         /// </summary>
-        private static BundaGirthBinding EndStop = new BundaGirthBinding(-1, NodeType.ParserEndstop);
+        private static Binding EndStop = new Binding(-1, NodeType.ParserEndstop);
     }
 }

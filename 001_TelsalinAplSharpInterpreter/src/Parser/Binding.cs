@@ -1,18 +1,15 @@
-using System.Runtime.InteropServices;
-
 namespace Telsalin.AplSharp.Interpreter.Parser
 {
   /// <summary>
   /// This holds a binding strength together with the node type it produces. Both are set only in
   /// the constructor.
   /// </summary>
-  [StructLayout(LayoutKind.Sequential)]
-  internal struct BundaGirthBinding
+  internal struct Binding
   {
     private int _Strength;
     private NodeType _ResultType;
 
-    public BundaGirthBinding(int strength, NodeType resultType)
+    public Binding(int strength, NodeType resultType)
     {
       _Strength = strength;
       _ResultType = resultType;
