@@ -7,7 +7,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
     /// <summary>
     /// Parses by repeated reduction. Tokens are popped from the end of the input; a side stack
     /// called right holds nodes that are waiting for a stronger binding further left. Each step
-    /// compares the binding of (current, left) with that of (next, current), and the stronger pair
+    /// compares the binding of (left, current) with that of (current, right), and the stronger pair
     /// is merged first.
     /// </summary>
     public static class AplParser
@@ -50,10 +50,10 @@ namespace Telsalin.AplSharp.Interpreter.Parser
             {
                 // Either neighbour, when it is missing, is replaced by the end stop node, so the
                 // binding tables always receive two nodes.
-                Node leftNode = right.Count > 0 ? right.Pop() : Node.ParserEndstop;
+                Node rightNode = right.Count > 0 ? right.Pop() : Node.ParserEndstop;
                 Node currentNode = tokens.Pop();
-                Node rightNode = tokens.Count > 0 ? tokens.Pop() : Node.ParserEndstop;
-                if (rightNode.NodeType == NodeType.ParserEndstop && leftNode.NodeType == NodeType.ParserEndstop)
+                Node leftNode = tokens.Count > 0 ? tokens.Pop() : Node.ParserEndstop;
+                if (leftNode.NodeType == NodeType.ParserEndstop && rightNode.NodeType == NodeType.ParserEndstop)
                 {
                     right.Push(currentNode);
                     break;
@@ -64,44 +64,44 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                     // a header is built before the ProcedureHeader and CloseBrace pair can form a
                     // ProcedureDefinition. The plain brace pair applies only when there is no
                     // header.
-                    if (MatchBrackets(right, ref rightNode, currentNode, leftNode, NodeType.OpenBracket, NodeType.CloseBracket, NodeType.Index)
-                        || MatchBrackets(right, ref rightNode, currentNode, leftNode, NodeType.OpenParenthesis, NodeType.CloseParenthesis, NodeType.Parenthesis)
-                        || MatchBrackets(right, ref rightNode, currentNode, leftNode, NodeType.OpenBrace, NodeType.HeaderSeparator, NodeType.ProcedureHeader)
-                        || MatchBrackets(right, ref rightNode, currentNode, leftNode, NodeType.ProcedureHeader, NodeType.CloseBrace, NodeType.ProcedureDefinition)
-                        || MatchBrackets(right, ref rightNode, currentNode, leftNode, NodeType.OpenBrace, NodeType.CloseBrace, NodeType.ProcedureDefinition))
+                    if (MatchBrackets(right, ref leftNode, currentNode, rightNode, NodeType.OpenBracket, NodeType.CloseBracket, NodeType.Index)
+                        || MatchBrackets(right, ref leftNode, currentNode, rightNode, NodeType.OpenParenthesis, NodeType.CloseParenthesis, NodeType.Parenthesis)
+                        || MatchBrackets(right, ref leftNode, currentNode, rightNode, NodeType.OpenBrace, NodeType.HeaderSeparator, NodeType.ProcedureHeader)
+                        || MatchBrackets(right, ref leftNode, currentNode, rightNode, NodeType.ProcedureHeader, NodeType.CloseBrace, NodeType.ProcedureDefinition)
+                        || MatchBrackets(right, ref leftNode, currentNode, rightNode, NodeType.OpenBrace, NodeType.CloseBrace, NodeType.ProcedureDefinition))
                     {
-                        // MatchBrackets may replace rightNode with a combined node. That node goes
+                        // MatchBrackets may replace leftNode with a combined node. That node goes
                         // back onto tokens so it is reconsidered as a single operand. With nothing
                         // further left, the pair just formed on right goes back in its place.
-                        tokens.Push(rightNode.NodeType != NodeType.ParserEndstop ? rightNode : right.Pop());
+                        tokens.Push(leftNode.NodeType != NodeType.ParserEndstop ? leftNode : right.Pop());
                         // After a header is formed, the node that was waiting on right is moved
                         // back, so the header and the body that follows it become adjacent again.
-                        if (rightNode.NodeType == NodeType.ProcedureHeader && right.Count > 0) { tokens.Push(right.Pop()); }
+                        if (leftNode.NodeType == NodeType.ProcedureHeader && right.Count > 0) { tokens.Push(right.Pop()); }
                         continue;
                     }
                 }
 
-                Binding newLeftBinding = GetBinding(currentNode, leftNode);
-                Binding rightBinding = GetBinding(rightNode, currentNode);
+                Binding rightBinding = GetBinding(currentNode, rightNode);
+                Binding leftBinding = GetBinding(leftNode, currentNode);
 
-                // merge right binding is stronger, the newnode's on the right union will occupy 
-                // the leftNode (presumably) and rightNode is pushed back on tokens 
-                if (rightBinding.Strength > newLeftBinding.Strength)
+                // The left pair binds more strongly: current and rightNode wait on right, and
+                // leftNode is pushed back on tokens to merge first.
+                if (leftBinding.Strength > rightBinding.Strength)
                 {
-                    if (leftNode.NodeType != NodeType.ParserEndstop)
-                        right.Push(leftNode);
+                    if (rightNode.NodeType != NodeType.ParserEndstop)
+                        right.Push(rightNode);
                     right.Push(currentNode);
-                    tokens.Push(rightNode);
+                    tokens.Push(leftNode);
                     continue;
                 }
 
-                // mege left binding is stronger - the rightside of the newnode should occupy 
-                // the left side of newnode (presumably) and the leftside is pushed back on tokens
-                else if (rightBinding.Strength < newLeftBinding.Strength)
+                // The right pair binds more strongly: current and rightNode merge into a new
+                // node, and leftNode is pushed back on tokens.
+                else if (leftBinding.Strength < rightBinding.Strength)
                 {
-                    if (rightNode.NodeType != NodeType.ParserEndstop)
-                        tokens.Push(rightNode);
-                    tokens.Push(new Node(newLeftBinding.ResultType, currentNode, leftNode));
+                    if (leftNode.NodeType != NodeType.ParserEndstop)
+                        tokens.Push(leftNode);
+                    tokens.Push(new Node(rightBinding.ResultType, currentNode, rightNode));
                     if (right.Count > 0)
                     {
                         // The merged node has to face whatever was waiting to its right, so that
@@ -112,20 +112,20 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 }
 
                 // merge left and right are equal strength with nothing on the left
-                if (rightBinding.Strength == 0 && tokens.Count == 0)
+                if (leftBinding.Strength == 0 && tokens.Count == 0)
                 {
-                    if (rightNode.NodeType != NodeType.ParserEndstop)
-                        tokens.Push(rightNode);
-                    tokens.Push(new Node(NodeType.SyntaxError, currentNode, leftNode));
+                    if (leftNode.NodeType != NodeType.ParserEndstop)
+                        tokens.Push(leftNode);
+                    tokens.Push(new Node(NodeType.SyntaxError, currentNode, rightNode));
                 }
 
                 // merge left and right are equal strength with stuff on the left
                 else
                 {
-                    if (leftNode.NodeType != NodeType.ParserEndstop)
-                        right.Push(leftNode);
+                    if (rightNode.NodeType != NodeType.ParserEndstop)
+                        right.Push(rightNode);
                     right.Push(currentNode);
-                    tokens.Push(rightNode);
+                    tokens.Push(leftNode);
                     continue;
                 }
             }
@@ -149,9 +149,8 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         }
 
         /// <summary>
-        /// Note the naming: the parameter leftNode receives the caller's rightNode, the next token
-        /// to the left, and the parameter rightNode receives the caller's leftNode, taken from the
-        /// right stack. A true result tells the caller to push leftNode back and continue.
+        /// leftNode is the next token to the left, and rightNode the node taken from the right
+        /// stack. A true result tells the caller to push leftNode back and continue.
         /// </summary>
         private static bool MatchBrackets(Stack<Node> rightStack, ref Node leftNode, Node currentNode, Node rightNode, NodeType openType, NodeType closeType, NodeType newType)
         {
@@ -199,13 +198,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// </summary>
         internal static Binding ExpressionBinding(Node left, Node right)
         {
-            NodeType lN = ExpressionBindingTypeMap(left.NodeType);
-            NodeType rN = ExpressionBindingTypeMap(right.NodeType);
-            switch (lN)
+            NodeType leftType = ExpressionBindingTypeMap(left.NodeType);
+            NodeType rightType = ExpressionBindingTypeMap(right.NodeType);
+            switch (leftType)
             {
                 case NodeType.ParserEndstop: return EndStop;
                 case NodeType.Array:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -227,7 +226,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Function:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -243,7 +242,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Foperator:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -259,7 +258,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.MonadicFunction:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -275,7 +274,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Jot:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -291,7 +290,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Dot:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -307,7 +306,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.DottedExpression:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -324,7 +323,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.DyadicOperator:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -341,7 +340,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Assignment:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -361,7 +360,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Index:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -382,7 +381,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                 // IndexedAssignment bind nothing on their right at this level; every listed
                 // pairing returns strength 0.
                 case NodeType.ProcedureDefinition:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -399,7 +398,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Parenthesis:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -416,7 +415,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Expression:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -433,7 +432,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Guard:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -450,7 +449,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.ExpressionList:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -467,7 +466,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.MonadicOperator:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -484,7 +483,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.IndexedAssignment:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.Expression: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionList: return new Binding(0, NodeType.SyntaxError);
@@ -503,7 +502,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
             }
             // The end stop is reached only through an unlisted pair. Rows that do list a type
             // return from inside their own switch first.
-            if (rN == NodeType.ParserEndstop)
+            if (rightType == NodeType.ParserEndstop)
                 return EndStop;
             return new Binding(0, NodeType.SyntaxError);
         }
@@ -538,13 +537,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// </summary>
         internal static Binding StructuralBinding(Node left, Node right)
         {
-            NodeType lN = StructuralBindingTypeMap(left.NodeType);
-            NodeType rN = StructuralBindingTypeMap(right.NodeType);
-            switch (lN)
+            NodeType leftType = StructuralBindingTypeMap(left.NodeType);
+            NodeType rightType = StructuralBindingTypeMap(right.NodeType);
+            switch (leftType)
             {
                 case NodeType.ParserEndstop: return EndStop;
                 case NodeType.Expression:
-                    switch (rN)
+                    switch (rightType)
                     {
                         // Assignment and indexing bind at 8, the strongest here. An
                         // ExpressionSeparator binds at 1, the weakest, so statements are split
@@ -564,7 +563,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.AssignmentArrow:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionSeparator: return new Binding(0, NodeType.SyntaxError);
@@ -578,7 +577,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Colon:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionSeparator: return new Binding(0, NodeType.SyntaxError);
@@ -590,7 +589,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.ExpressionSeparator:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionSeparator: return new Binding(1, NodeType.ExpressionList);
@@ -604,7 +603,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.ExpressionList:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionSeparator: return new Binding(3, NodeType.ExpressionList);
@@ -618,7 +617,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.SubscriptList:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionSeparator: return new Binding(5, NodeType.SubscriptList);
@@ -632,7 +631,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Guard:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionSeparator: return new Binding(1, NodeType.ExpressionList);
@@ -646,7 +645,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Assignment:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.AssignmentArrow: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.ExpressionSeparator: return new Binding(0, NodeType.SyntaxError);
@@ -662,7 +661,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Index:
-                    switch (rN)
+                    switch (rightType)
                     {
                         // An Index followed by an arrow forms an IndexedAssignment at 8. This
                         // pairs with the Expression row, where IndexedAssignment forms an
@@ -680,7 +679,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                     break;
                 default: break;
             }
-            if (rN == NodeType.ParserEndstop)
+            if (rightType == NodeType.ParserEndstop)
                 return EndStop;
             return new Binding(0, NodeType.SyntaxError);
         }
@@ -735,13 +734,13 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         internal static Binding ProcedureHeaderBinding(Node left, Node right)
         {
             // A parenthesised group in a header counts as a Name on either side.
-            NodeType lN = left.NodeType == NodeType.Parenthesis ? NodeType.Name : left.NodeType;
-            NodeType rN = right.NodeType == NodeType.Parenthesis ? NodeType.Name : right.NodeType;
-            switch (lN)
+            NodeType leftType = left.NodeType == NodeType.Parenthesis ? NodeType.Name : left.NodeType;
+            NodeType rightType = right.NodeType == NodeType.Parenthesis ? NodeType.Name : right.NodeType;
+            switch (leftType)
             {
                 case NodeType.ParserEndstop: return EndStop;
                 case NodeType.OpenBrace:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -761,7 +760,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.LeftArgument:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(1, NodeType.DyadicProcedureHeader);
@@ -781,7 +780,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.Name:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(1, NodeType.DyadicProcedureHeader);
@@ -801,7 +800,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.DyadicProcedureHeader:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -821,7 +820,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.MonadicProcedureHeader:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -841,7 +840,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.OperatorReturningMonadicFunction:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -861,7 +860,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.OperatorReturningDyadicFunction:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -881,7 +880,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.MonadicOperatorHeader:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -904,7 +903,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.DyadicOperatorHeader:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -925,7 +924,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.OperatorHeader:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(1, NodeType.OperatorReturningMonadicFunction);
@@ -945,7 +944,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.LeftOperand:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -965,7 +964,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
                 case NodeType.RightOperand:
-                    switch (rN)
+                    switch (rightType)
                     {
                         case NodeType.LeftArgument: return new Binding(0, NodeType.SyntaxError);
                         case NodeType.RightArgument: return new Binding(0, NodeType.SyntaxError);
@@ -985,7 +984,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
 
                     break;
             }
-            if (rN == NodeType.ParserEndstop)
+            if (rightType == NodeType.ParserEndstop)
                 return EndStop;
             return new Binding(0, NodeType.SyntaxError);
         }
