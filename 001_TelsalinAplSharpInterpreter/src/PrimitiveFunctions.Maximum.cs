@@ -14,10 +14,10 @@ namespace Telsalin.AplSharp.Interpreter
         /// <summary>
         /// The boolean becomes 1 or 0 before comparing, so true and 0 gives 1.
         /// </summary>
-        public static int _Maximum(bool left, int right) { return left ? _Maximum((object)1, (object)right) : _Maximum((object)0, (object)right); }
-        public static int _Maximum(int left, bool right) { return right ? _Maximum((object)left, (object)1) : _Maximum((object)left, (object)0); }
-        public static double _Maximum(bool left, double right) { return left ? _Maximum((object)1d, (object)right) : _Maximum((object)0d, (object)right); }
-        public static double _Maximum(double left, bool right) { return right ? _Maximum((object)left, (object)1d) : _Maximum((object)left, (object)0d); }
+        public static int _Maximum(bool left, int right) { return left ? _Maximum(1, right) : _Maximum(0, right); }
+        public static int _Maximum(int left, bool right) { return right ? _Maximum(left, 1) : _Maximum(left, 0); }
+        public static double _Maximum(bool left, double right) { return left ? _Maximum(1d, right) : _Maximum(0d, right); }
+        public static double _Maximum(double left, bool right) { return right ? _Maximum(left, 1d) : _Maximum(left, 0d); }
         /// <summary>
         /// On a tie, right is returned; dynamic comparison promotes mixed numerics, so 2 and 2.5
         /// yields 2.5.

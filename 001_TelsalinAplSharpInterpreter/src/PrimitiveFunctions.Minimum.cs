@@ -13,15 +13,15 @@ namespace Telsalin.AplSharp.Interpreter
         public static dynamic Minimum(dynamic left, dynamic right)
         {
             // A default left argument marks a monadic call, so only the right argument is used.
-            if (PrimitiveFunctions.IsDefaultArgument(left))
+            if (IsDefaultArgument(left))
             {
-                return PrimitiveFunctions.Floor(right);
+                return Floor(right);
             }
-            if ((PrimitiveFunctions.IsNumber(left) || PrimitiveFunctions.IsArray(left)) && (PrimitiveFunctions.IsNumber(right) || PrimitiveFunctions.IsArray(right)))
+            if ((IsNumber(left) || IsArray(left)) && (IsNumber(right) || IsArray(right)))
             {
                 // Arguments are dynamic, so the overload is chosen at run time from their actual
                 // types; a bool pairing reaches a typed overload below.
-                return PrimitiveFunctions._Minimum(left, right);
+                return _Minimum(left, right);
             }
             // Any other argument type, on either side, is rejected here.
             throw new DomainErrorException();
@@ -34,11 +34,9 @@ namespace Telsalin.AplSharp.Interpreter
         {
             // For true/false values the smaller of the two is the same as a logical and, so only
             // true with true gives true.
-            bool if_100 = left;
-            if (if_100)
+            if (left)
             {
-                bool if_130 = right;
-                if (if_130)
+                if (right)
                 {
                     return true;
                 }
@@ -54,7 +52,7 @@ namespace Telsalin.AplSharp.Interpreter
         {
             // True counts as 1 and false as 0; for example, true and 5 gives 1, and false and -3
             // gives -3.
-            return ((int)(left ? PrimitiveFunctions._Minimum(1, right) : PrimitiveFunctions._Minimum(0, right)));
+            return left ? _Minimum(1, right) : _Minimum(0, right);
         }
 
         /// <summary>
@@ -62,7 +60,7 @@ namespace Telsalin.AplSharp.Interpreter
         ///</summary>
         public static int _Minimum(int left, bool right)
         {
-            return ((int)(right ? PrimitiveFunctions._Minimum(left, 1) : PrimitiveFunctions._Minimum(left, 0)));
+            return right ? _Minimum(left, 1) : _Minimum(left, 0);
         }
 
         /// <summary>
@@ -70,7 +68,7 @@ namespace Telsalin.AplSharp.Interpreter
         ///</summary>
         public static double _Minimum(bool left, double right)
         {
-            return ((double)(left ? PrimitiveFunctions._Minimum(1.0, right) : PrimitiveFunctions._Minimum(0.0, right)));
+            return left ? _Minimum(1.0, right) : _Minimum(0.0, right);
         }
 
         /// <summary>
@@ -78,7 +76,7 @@ namespace Telsalin.AplSharp.Interpreter
         ///</summary>
         public static double _Minimum(double left, bool right)
         {
-            return ((double)(right ? PrimitiveFunctions._Minimum(left, 1.0) : PrimitiveFunctions._Minimum(left, 0.0)));
+            return right ? _Minimum(left, 1.0) : _Minimum(left, 0.0);
         }
 
         /// <summary>
@@ -88,8 +86,7 @@ namespace Telsalin.AplSharp.Interpreter
         {
             // On a tie the left argument is returned, because only a strictly greater left yields
             // the right one.
-            bool if_318 = ((left > right));
-            if (if_318)
+            if (left > right)
             {
                 return right;
             }

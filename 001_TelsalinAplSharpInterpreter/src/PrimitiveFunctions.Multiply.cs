@@ -10,7 +10,6 @@ namespace Telsalin.AplSharp.Interpreter
 		/// </summary>
 		public static dynamic Multiply(dynamic left, dynamic right)
 		{
-			#region s3-2
 			if (IsDefaultArgument(left))
 			{
 				return Direction(right);
@@ -25,11 +24,8 @@ namespace Telsalin.AplSharp.Interpreter
 			throw new DomainErrorException();
 		}
 
-		#endregion
-
 		private static object _Multiply(int left, int right)
 		{
-#region s4-2
 			try
 			{
 				// Overflow retries in double, so the result may be int or double; for example
@@ -42,8 +38,6 @@ namespace Telsalin.AplSharp.Interpreter
 			}
 		}
 
-		#endregion
-		#region source s5
 		private static int _Multiply(bool left, int right)
 		{
 			// A false operand yields 0 without multiplying.
@@ -53,8 +47,6 @@ namespace Telsalin.AplSharp.Interpreter
 				return right;
 		}
 
-		#endregion
-		#region source s6
 		private static int _Multiply(int left, bool right)
 		{
 			if (!right)
@@ -63,15 +55,11 @@ namespace Telsalin.AplSharp.Interpreter
 				return left;
 		}
 
-		#endregion
-		#region source s7
 		private static double _Multiply(double left, double right)
 		{
 			return (left * right).ValidDouble();
 		}
 
-		#endregion
-		#region source s8
 		private static double _Multiply(bool left, double right)
 		{
 			if (!left)
@@ -80,8 +68,6 @@ namespace Telsalin.AplSharp.Interpreter
 				return right;
 		}
 
-		#endregion
-		#region source s9
 		private static double _Multiply(double left, bool right)
 		{
 			if (!right)
@@ -90,8 +76,6 @@ namespace Telsalin.AplSharp.Interpreter
 				return left;
 		}
 
-		#endregion
-		#region source s10
 		private static int _Multiply(bool left, bool right)
 		{
 			if (left)
@@ -103,8 +87,6 @@ namespace Telsalin.AplSharp.Interpreter
 				return 0;
 		}
 
-		#endregion
-		#region source s11
 		private static object _Multiply(IAplArray left, IAplArray right)
 		{
 		
@@ -112,21 +94,16 @@ namespace Telsalin.AplSharp.Interpreter
 			return ScalarDyadicExtend(Multiply, left, right);
 		}
 
-		#endregion
-		#region source s14
 		private static object _Multiply(dynamic left, IAplArray right)
 		{
         
 			return ScalarDyadicExtend(new Func<object, object, object>(Multiply), left, right);
 		}
 
-		#endregion
-		#region source s15
 		private static object _Multiply(IAplArray left, dynamic right)
 		{
 
 			return ScalarDyadicExtend(new Func<object, object, object>(Multiply), left, right);
 		}
-		#endregion
 	}
 }
