@@ -70,9 +70,7 @@ namespace Telsalin.AplSharp.Interpreter
 
         private static Assembly GetAssembly()
         {
-            var type = typeof(MagicFunctions);
-            var assembly = type.Assembly;
-            return assembly;
+            return typeof(MagicFunctions).Assembly;
         }
 
         /// <summary>
@@ -107,8 +105,7 @@ namespace Telsalin.AplSharp.Interpreter
 
             AddToSpace(space, "Utilities_scalar_power", MagicFunctionUtilities.ScalarPower);
             AddToSpace(space, "Utilities_Log", MagicFunctionUtilities.NaturalLog);
-            const double natural_e = 2.718281828459045235360287;
-            AddToSpace(space, "Math_E", natural_e);
+            AddToSpace(space, "Math_E", Math.E);
             AddToSpace(space, "Math_Sin", MagicFunctionUtilities.Sin);
             AddToSpace(space, "Math_Cos", MagicFunctionUtilities.Cos);
             AddToSpace(space, "Math_Tan", MagicFunctionUtilities.Tan);

@@ -46,8 +46,8 @@ namespace Telsalin.AplSharp.Interpreter
 
         private static double _Floor(double value)
         {
-            // Rounding down uses a tolerance of 1e-14.
-            return AplMath.TolerantFloor(value, 1e-14).ValidDouble();
+            // Rounding down uses the comparison tolerance.
+            return AplMath.TolerantFloor(value, AplMath.ComparisonTolerance).ValidDouble();
         }
 
         private static object _Floor(IAplArray value)

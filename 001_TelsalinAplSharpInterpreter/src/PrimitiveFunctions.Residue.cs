@@ -57,7 +57,7 @@ namespace Telsalin.AplSharp.Interpreter
             // 0 instead of a value just below the divisor; for example 0.3 residue 0.9 gives a
             // quotient within 1e-14 of 3, so the result is 0.
             var d = right / left; // divide first, then test whether the quotient is whole
-            if (AplMath.IsIntegralWithin(d, 1e-14))
+            if (AplMath.IsIntegralWithin(d, AplMath.IntegerTolerance))
                 return 0.0; // -0.0 is mathematically same as 0.0, so we return 0.0 even if d for example is -0.0
             else
                 return AplMath.Modulo(right, left);
