@@ -1,3 +1,5 @@
+using Telsalin.AplSharp.Interpreter.Runtime;
+
 namespace Telsalin.AplSharp.Interpreter
 {
     /// <summary>
@@ -14,11 +16,7 @@ namespace Telsalin.AplSharp.Interpreter
                 return _Direction(value);
             }
 
-            throw new Telsalin
-                    .AplSharp
-                    .Interpreter
-                    .Runtime
-                    .DomainErrorException();
+            throw new DomainErrorException();
         }
         private static object _Direction(dynamic value)
         {
@@ -36,7 +34,7 @@ namespace Telsalin.AplSharp.Interpreter
             return -1;
         }
 
-        private static Telsalin.AplSharp.Interpreter.Runtime.AplArray _Direction(Telsalin.AplSharp.Interpreter.Runtime.IAplArray value)
+        private static AplArray _Direction(IAplArray value)
         {
             // Passing the public Direction means every element is checked again and nested arrays
             // recurse.

@@ -8,10 +8,9 @@ internal static partial class PrimitiveFunctions
     private static int[] ScalarShape = new int[0];
     
     /// <summary> APL primitive function Right Tack, used as the marker for an omitted left argument </summary>
-    internal static AplFunction DefaultLeftArgument = new AplFunction('⊢'.ToString(), new Func<object, object, object>(Right));
+    internal static AplFunction DefaultLeftArgument = new AplFunction("⊢", new Func<object, object, object>(Right));
     public static object Reduce(object leftArgument, object operand, object rightArgument)
-    { global::System.Object result = MagicFunctions.Reduce.Operator.Invoke(leftArgument, operand, rightArgument);
-          return RemoveSimpleScalarArrayWrapper(result); }
+    { return RemoveSimpleScalarArrayWrapper(MagicFunctions.Reduce.Operator.Invoke(leftArgument, operand, rightArgument)); }
     public static object Transpose(object left, object right)
     { 
   var rightArray = right.ToIAplArray();
@@ -115,7 +114,7 @@ internal static partial class PrimitiveFunctions
  /// <summary>
  /// Builds the reversed axis list, e.g. rank 3 gives 2 1 0.
  /// </summary>
- private static global::Telsalin.AplSharp.Interpreter.Runtime.IAplArray DefaultTransposeLeftArgument(global::Telsalin.AplSharp.Interpreter.Runtime.IAplArray B)
+ private static IAplArray DefaultTransposeLeftArgument(IAplArray B)
  { int rb = B.Rank;
    var rv = new AplArray(rb);
    int x = 0;
