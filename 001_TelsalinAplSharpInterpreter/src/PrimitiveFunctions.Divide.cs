@@ -15,7 +15,7 @@ namespace Telsalin.AplSharp.Interpreter
 				return Reciprocal(right);
 		    if ((IsNumber(left) || IsArray(left)) && (IsNumber(right) || IsArray(right)))
 		        return _Divide(left, right);
-		    throw new Runtime.DomainErrorException();
+		    throw new DomainErrorException();
 		}
 
 	    /// <summary>

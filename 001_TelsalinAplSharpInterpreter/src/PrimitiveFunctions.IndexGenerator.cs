@@ -78,7 +78,7 @@ namespace Telsalin.AplSharp.Interpreter
 				return 0;
 			}
 
-			int[] shape = (int[])(IntegerArrayNearestToRavelOf(value));
+			int[] shape = IntegerArrayNearestToRavelOf(value);
 
 			foreach (int element in shape)
 			{
@@ -100,11 +100,11 @@ namespace Telsalin.AplSharp.Interpreter
 				// A carry resets this axis to zero and moves on to the axis before it.
 				for (int indicesIndex = indices.Length - 1; indicesIndex >= 0; indicesIndex--)
 				{
-					int value2 = indices[indicesIndex] + 1;
+					int next = indices[indicesIndex] + 1;
 
-					if (value2 < shape[indicesIndex])
+					if (next < shape[indicesIndex])
 					{
-						indices[indicesIndex] = value2;
+						indices[indicesIndex] = next;
 						break;
 					}
 

@@ -31,7 +31,7 @@ namespace Telsalin.AplSharp.Interpreter
         {
             // Only reached when neither argument matched an array overload; the scalar result of
             // Equal is negated.
-            return !PrimitiveFunctions.Equal(left, right);
+            return !Equal(left, right);
         }
 
         /// <summary>The dyadic case of ≠ where both arguments are arrays.</summary>

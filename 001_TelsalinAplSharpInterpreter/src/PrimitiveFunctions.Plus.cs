@@ -32,7 +32,7 @@ namespace Telsalin.AplSharp.Interpreter
 			{
 				// On Int32 overflow the sum is redone in Double, so the result type widens instead
 				// of wrapping.
-				return PrimitiveFunctions._Plus((Double)left, (Double)right);
+				return _Plus((Double)left, (Double)right);
 			}
 		}
 		private static object _Plus(Boolean left, Int32 right)
@@ -40,13 +40,13 @@ namespace Telsalin.AplSharp.Interpreter
 			if (!left)
 				return right;
 			// True counts as 1, which keeps the overflow fallback of the Int32 overload.
-			return PrimitiveFunctions._Plus(1, right);
+			return _Plus(1, right);
 		}
 		private static object _Plus(Int32 left, Boolean right)
 		{
 			if (!right)
 				return left;
-			return PrimitiveFunctions._Plus(left, 1);
+			return _Plus(left, 1);
 		}
 		private static Double _Plus(Double left, Double right)
 		{
@@ -55,13 +55,13 @@ namespace Telsalin.AplSharp.Interpreter
 		private static Object _Plus(Boolean left, Double right)
 		{
 			if (left)
-				return PrimitiveFunctions._Plus(1, right);
+				return _Plus(1, right);
 			return right;
 		}
 		private static Object _Plus(Double left, Boolean right)
 		{
 			if (right)
-				return PrimitiveFunctions._Plus(left, 1.0D);
+				return _Plus(left, 1.0D);
 			return left;
 		}
 		private static Int32 _Plus(Boolean left, Boolean right)
@@ -81,17 +81,17 @@ namespace Telsalin.AplSharp.Interpreter
 		/// </summary>
 		private static Object _Plus(IAplArray left,IAplArray right)
 		{
-			return PrimitiveFunctions.ScalarDyadicExtend(PrimitiveFunctions.Plus, left, right);
+			return ScalarDyadicExtend(Plus, left, right);
 		}
 
 		private static Object _Plus(dynamic left, IAplArray right)
 		{
-			return PrimitiveFunctions.ScalarDyadicExtend(new Func<object, object, object>(PrimitiveFunctions.Plus), left, right);
+			return ScalarDyadicExtend(new Func<object, object, object>(Plus), left, right);
 		}
 		
 		private static Object _Plus(IAplArray left, dynamic right)
 		{
-			return PrimitiveFunctions.ScalarDyadicExtend(new Func<object, object, object>(PrimitiveFunctions.Plus), left, right);
+			return ScalarDyadicExtend(new Func<object, object, object>(Plus), left, right);
 		}
 
 

@@ -23,17 +23,17 @@ namespace Telsalin.AplSharp.Interpreter
                 throw new DomainErrorException();
             }
 
-            int[] shap = IntegerArrayNearestToRavelOf(left);
+            int[] shape = IntegerArrayNearestToRavelOf(left);
 
-            for (int j = 0; j < shap.Length; j++)
+            for (int j = 0; j < shape.Length; j++)
             {
-                if (shap[j] < 0)
+                if (shape[j] < 0)
                 {
                     throw new DomainErrorException();
                 }
             }
 
-            return _Reshape(shap, right);
+            return _Reshape(shape, right);
         }
 
         private static dynamic _Reshape(
