@@ -35,10 +35,7 @@ namespace Telsalin.AplSharp.Interpreter
             {
                 if (IsArray(rightArgument))
                 {
-                    var currentLeftArgument = (IAplArray)leftArgument;
-                    var currentRightArgument = (IAplArray)rightArgument;
-
-                    return DyadicEachArrayArray(currentLeftArgument, currentFunction, currentRightArgument);
+                    return DyadicEachArrayArray((IAplArray)leftArgument, currentFunction, (IAplArray)rightArgument);
                 }
                 
                 return DyadicEachArrayScalar((IAplArray)leftArgument, currentFunction, rightArgument);

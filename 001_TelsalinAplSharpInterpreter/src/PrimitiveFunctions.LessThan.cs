@@ -36,29 +36,29 @@ namespace Telsalin.AplSharp.Interpreter
             // Booleans compare as 1 or 0 by going through the double overload, so the tolerant
             // equality check applies to them too.
             if (right)
-                return _LessThan((double)left, (double)1);
-            else return _LessThan((double)left, (double)0);
+                return _LessThan((double)left, 1.0);
+            else return _LessThan((double)left, 0.0);
         }
 
         private static bool _LessThan(bool left, int right)
         {
             if (left)
-                return _LessThan((double)1, (double)right);
-            else return _LessThan((double)0, (double)right);
+                return _LessThan(1.0, (double)right);
+            else return _LessThan(0.0, (double)right);
         }
 
         private static bool _LessThan(double left, bool right)
         {
             if (right)
-                return _LessThan(left, (double)1);
-            else return _LessThan(left, (double)0);
+                return _LessThan(left, 1.0);
+            else return _LessThan(left, 0.0);
         }
 
         private static bool _LessThan(bool left, double right)
         {
             if (left)
-                return _LessThan((double)1, right);
-            else return _LessThan((double)0, right);
+                return _LessThan(1.0, right);
+            else return _LessThan(0.0, right);
         }
 
         private static bool _LessThan(double left, double right)
