@@ -34,15 +34,15 @@ namespace Telsalin.AplSharp.Interpreter
     private static double _ScalarPower(bool left, int right)
     {
       if (!left)
-        return _ScalarPower(0d, (double)right);
-      return _ScalarPower(1d, (double)right);
+        return _ScalarPower(0d, right);
+      return _ScalarPower(1d, right);
     }
 
     private static double _ScalarPower(int left, bool right)
     {
       if (!right)
-        return _ScalarPower((double)left, 0d);
-      return _ScalarPower((double)left, 1d);
+        return _ScalarPower(left, 0d);
+      return _ScalarPower(left, 1d);
     }
 
     private static double _ScalarPower(bool left, double right)

@@ -95,23 +95,23 @@ namespace Telsalin.AplSharp.Interpreter {
         /// </summary>
         static void AddPrimitive(char name, Func<object, object, object> function) {
             string nameString = name.ToString();
-            AplFunction AplFunction = new AplFunction(nameString, function);
-            NameProcedure.Add(nameString, AplFunction);
-            ProcedureName.Add(AplFunction, nameString);
+            AplFunction aplFunction = new AplFunction(nameString, function);
+            NameProcedure.Add(nameString, aplFunction);
+            ProcedureName.Add(aplFunction, nameString);
         }
 
         static void AddPrimitive(char name, Func<object, object, object, object> op) {
             string nameString = name.ToString();
-            AplMonadicOperator AplOperator = new AplMonadicOperator(nameString, op);
-            NameProcedure.Add(nameString, AplOperator);
-            ProcedureName.Add(AplOperator, nameString);
+            AplMonadicOperator aplOperator = new AplMonadicOperator(nameString, op);
+            NameProcedure.Add(nameString, aplOperator);
+            ProcedureName.Add(aplOperator, nameString);
         }
 
         static void AddPrimitive(char name, Func<object, object, object, object, object> op) {
             string nameString = name.ToString();
-            AplDyadicOperator AplDyadicOperator = new AplDyadicOperator(nameString, op);
-            NameProcedure.Add(nameString, AplDyadicOperator);
-            ProcedureName.Add(AplDyadicOperator, nameString);
+            AplDyadicOperator aplDyadicOperator = new AplDyadicOperator(nameString, op);
+            NameProcedure.Add(nameString, aplDyadicOperator);
+            ProcedureName.Add(aplDyadicOperator, nameString);
         }
 
         static void AddPrimitive(AplFunction function) {

@@ -22,13 +22,13 @@ namespace Telsalin.AplSharp.Interpreter
 
         public Object CallDerivedFunction(Object left, Object right)
         {
-            Int32 rankL = left.Depth();
-            Int32 rankR = right.Depth();
-            Int32 maxRank = Math.Max(rankL, rankR);
+            Int32 leftDepth = left.Depth();
+            Int32 rightDepth = right.Depth();
+            Int32 maxDepth = Math.Max(leftDepth, rightDepth);
                         
             // Only when both sides have depth 0 is the scalar function applied directly; dynamic
             // picks the overloads from the runtime types.
-            if (maxRank == 0)
+            if (maxDepth == 0)
                 return this.Function((dynamic)left, (dynamic)right);
             else
                 return PrimitiveFunctions.Each((dynamic)left, ThisFunction, (dynamic)right);
