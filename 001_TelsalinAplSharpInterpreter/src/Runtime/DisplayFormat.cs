@@ -231,13 +231,13 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
             // Array, Normal, Character
             ColumnType[] columnType = new ColumnType[rowLength];
             {
-                for (int columnStart = 0; columnStart < columnType.Length; columnStart++)
+                for (int column = 0; column < columnType.Length; column++)
                 {
                     ColumnType preferredType = ColumnType.Character;
                     
                     for (int i = 0; i < cellTable.Length; i++)
                     {
-                        ColumnType cellType = cellTable[i][columnStart].Type;        
+                        ColumnType cellType = cellTable[i][column].Type;        
                         // A column holding any nested array is typed Array, and otherwise Normal
                         // if any cell is a number.
                         if (cellType == ColumnType.Array)
@@ -251,21 +251,21 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
                         }
                     }
 
-                    columnType[columnStart] = preferredType;
+                    columnType[column] = preferredType;
                 }
             }
 
             // Calculate the widths of the columns.
             int[] columnWidth = new int[rowLength];
             {
-                for (int colStart = 0; colStart < columnWidth.Length; colStart++)
+                for (int column = 0; column < columnWidth.Length; column++)
                 {
                     int maxWidth = 0;
-                    for (int rowStart = 0; rowStart < cellTable.Length; rowStart++)
+                    for (int row = 0; row < cellTable.Length; row++)
                     {
-                        maxWidth = Math.Max(maxWidth, cellTable[rowStart][colStart].Width);
+                        maxWidth = Math.Max(maxWidth, cellTable[row][column].Width);
                     }
-                    columnWidth[colStart] = maxWidth;
+                    columnWidth[column] = maxWidth;
                 }
             }
 

@@ -19,12 +19,9 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
         internal static int ToInt32(this object value)
         {
             // Dynamic dispatch picks the _ToInt32 overload matching the runtime type of value.
-            dynamic y;
             if (!value.IsNumber())
                 throw new DomainErrorException();
-            else
-                y = value;
-            return _ToInt32(y);
+            return _ToInt32((dynamic)value);
         }
 
         private static int _ToInt32(bool value)

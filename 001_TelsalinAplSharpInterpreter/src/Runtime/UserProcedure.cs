@@ -11,9 +11,9 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
         private AplContext Context;
         private Node InitArguments;
 
-        internal static string LeftArgumentName = '⍺'.ToString();
-        internal static string RightArgumentName = '⍵'.ToString();
-        internal static string ThisFunctionName = '∇'.ToString();
+        internal static string LeftArgumentName = "⍺";
+        internal static string RightArgumentName = "⍵";
+        internal static string ThisFunctionName = "∇";
 
         internal static string LeftOperandName = new string('⍺', 2);
         internal static string RightOperandName = new string('⍵', 2);
@@ -42,7 +42,7 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
                     {
                         // Argument-binding assignments are placed before the body, with a
                         // separator, so that header names are bound before any user code runs.
-                        Body = new Node(Parser.NodeType.ExpressionList, InitArguments, new Node(Parser.NodeType.ExpressionList, new Node(Parser.NodeType.ExpressionSeparator), Body));
+                        Body = new Node(NodeType.ExpressionList, InitArguments, new Node(NodeType.ExpressionList, new Node(NodeType.ExpressionSeparator), Body));
                     }
                 }
             }
@@ -184,7 +184,7 @@ namespace Telsalin.AplSharp.Interpreter.Runtime
             }
             else
             {
-                InitArguments = new Node(Parser.NodeType.ExpressionList, expression, new Node(Parser.NodeType.ExpressionList, new Node(Parser.NodeType.ExpressionSeparator), InitArguments));
+                InitArguments = new Node(NodeType.ExpressionList, expression, new Node(NodeType.ExpressionList, new Node(NodeType.ExpressionSeparator), InitArguments));
             }
         }
 
