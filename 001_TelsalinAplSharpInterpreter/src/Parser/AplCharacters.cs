@@ -179,7 +179,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         public const char Dot = '.';
 
         /// <summary>
-        /// Exponentation
+        /// Exponentiation
         /// </summary>
         public const char Star = '*';
 
@@ -206,7 +206,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// <summary>
         /// Commute
         /// </summary>
-        public const char DiaeriesisTilde = '⍨';
+        public const char DiaresisTilde = '⍨';
 
         /// <summary>
         /// Delta and Del look alike but are different characters, and either can appear in source
@@ -340,7 +340,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// <summary>
         /// Reverse Laterally
         /// </summary>
-        public const char CicleStile = '⌽';
+        public const char CircleStile = '⌽';
 
         /// <summary>
         /// Reverse Axis

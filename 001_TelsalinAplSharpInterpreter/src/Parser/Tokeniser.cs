@@ -206,14 +206,12 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         // ¯? [0-9]+ ( . [0-9]+)? ( E ¯? [0-9]+)? | ¯
         private void AddNumber()
         {
-            // True means a decimal point is still allowed; it is cleared by the first dot and by
-            // an exponent.
-            Boolean decimalSeparatorFound = true;
+            // A decimal point is allowed until the first dot or an exponent.
+            Boolean decimalSeparatorAllowed = true;
             Boolean macronFound = false;
-            // This flag means "stop scanning", not only "exponent seen": any character that cannot
-            // continue the number sets it.
+            // Any character that cannot continue the number ends it.
+            Boolean endOfNumber = false;
             Boolean exponentFound = false;
-            Boolean expFound = false;
             Int32 length = 0;
 
             // scan the whole number as text
@@ -229,15 +227,15 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                         }
                         else
                         {
-                            exponentFound = true;
+                            endOfNumber = true;
                         }
 
                         break;
 
                     case '.':
-                        if (decimalSeparatorFound)
+                        if (decimalSeparatorAllowed)
                         {
-                            decimalSeparatorFound = false;
+                            decimalSeparatorAllowed = false;
                         }
                         else
                         {
@@ -253,14 +251,14 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                     case 'e':
                     case 'E':
                         // A second E ends the number without being consumed.
-                        if (expFound)
+                        if (exponentFound)
                         {
-                            exponentFound = true;
+                            endOfNumber = true;
                         }
                         else
                         {
-                            expFound = true;
-                            decimalSeparatorFound = false;   // not allowed after exp
+                            exponentFound = true;
+                            decimalSeparatorAllowed = false;   // not allowed after exp
                             var next = p + 1;
 
                             // A macron right after E is the exponent's sign, so it is consumed
@@ -279,11 +277,11 @@ namespace Telsalin.AplSharp.Interpreter.Parser
                         break;
 
                     default:
-                        exponentFound = true;
+                        endOfNumber = true;
                         break;
                 }
 
-                if (exponentFound)
+                if (endOfNumber)
                 {
                     break;
                 }
@@ -454,14 +452,14 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         }
 
         // Some nodes can be single or double characters, depending on whether there are two consecutive in the text.
-        private void AddSingleOrDoubleCharNode(Char secondCharacter, NodeType type1, NodeType type2)
+        private void AddSingleOrDoubleCharNode(Char secondCharacter, NodeType singleType, NodeType doubleType)
         {
             var p = this.Position + 1;
 
             if ((p < this.Text.Length) && (this.Text[p] == secondCharacter))
-                AddNode(type2, 2);
+                AddNode(doubleType, 2);
             else
-                AddNode(type1);  // default length is 1 (single character)
+                AddNode(singleType);  // default length is 1 (single character)
         }
 
         private void AddSyntaxError()
