@@ -11,7 +11,7 @@ namespace Telsalin.AplSharp.Interpreter
     public static class AplInterpreter
     {
         /// <summary>
-        /// Interpets and evaluates the given APL code. Equivalent to typing the statement in an APL session.
+        /// Interprets and evaluates the given APL code. Equivalent to typing the statement in an APL session.
         /// The set of global variables active will be that associated with the supplied AplSpace object.
         /// </summary>
         public static object Interpret(string apl, AplSpace space)
@@ -22,7 +22,7 @@ namespace Telsalin.AplSharp.Interpreter
         }
 
         /// <summary>
-        /// Interpets and evaluates the given APL code. The set of global variables active will be those associated with the supplied context.
+        /// Interprets and evaluates the given APL code. The set of global variables active will be those associated with the supplied context.
         /// </summary>
         private static object Interpret(string apl, AplContext context)
         {
@@ -282,10 +282,9 @@ namespace Telsalin.AplSharp.Interpreter
                 return intvalue;
             }
 
-            var doubleValue = double.TryParse(textNoMacron, NumberStyles.Float, culture, out var tempvalue);
-            if (doubleValue)
+            if (double.TryParse(textNoMacron, NumberStyles.Float, culture, out var doubleValue))
             {
-                return tempvalue;
+                return doubleValue;
             }
 
             throw new DomainErrorException(text + NumberOutOfRangeMessage);
@@ -507,14 +506,14 @@ namespace Telsalin.AplSharp.Interpreter
             var populated = new IAplArray[indexList.Count];
             for (int thisIndex = 0; thisIndex < populated.Length; thisIndex++)
             {
-                var thing = indexList.GetRavelValue(thisIndex);
-                if (thing == null)
+                var subscript = indexList.GetRavelValue(thisIndex);
+                if (subscript == null)
                 {
                     populated[thisIndex] = (IAplArray)PrimitiveFunctions.IndexGenerator(arrayShape[thisIndex]);
                 }
                 else
                 {
-                    populated[thisIndex] = thing.ToIAplArray();
+                    populated[thisIndex] = subscript.ToIAplArray();
                 }
             }
             return populated;
@@ -612,17 +611,17 @@ namespace Telsalin.AplSharp.Interpreter
 
         private static object InterpretScalarArray(Node node, AplContext context)
         {
-            var leftCodeObject = node.Left;
-            var rightCodeObject = node.Right;
-            switch(leftCodeObject.NodeType){
+            var left = node.Left;
+            var right = node.Right;
+            switch(left.NodeType){
                 case NodeType.MonadicFunction:
-                    return CallMonadicFunction(leftCodeObject, rightCodeObject, context);
+                    return CallMonadicFunction(left, right, context);
                 case NodeType.PrimitiveFunction:
                 case NodeType.Function:
-                    return CallDyadicFunction(leftCodeObject, rightCodeObject, context);
+                    return CallFunctionMonadically(left, right, context);
 
                 case NodeType.Assignment:
-                    return EvaluateAssignment(leftCodeObject, rightCodeObject, context);
+                    return EvaluateAssignment(left, right, context);
 
                 default:
                     throw new SyntaxErrorException();
@@ -998,10 +997,9 @@ namespace Telsalin.AplSharp.Interpreter
         }
 
         /// <summary>
-        /// Despite the name the function is called with the default left argument, i.e.
-        /// monadically.
+        /// The function is called with the default left argument, i.e. monadically.
         /// </summary>
-        private static object CallDyadicFunction(Node functionNode, Node rightArgumentNode, AplContext context)
+        private static object CallFunctionMonadically(Node functionNode, Node rightArgumentNode, AplContext context)
         {
             var rightArgument = WalkTree(rightArgumentNode, context);
             if (rightArgument is MissingValue)
@@ -1043,8 +1041,7 @@ namespace Telsalin.AplSharp.Interpreter
 
                 case NodeType.PrimitiveFunction:
                 case NodeType.Function:
-                    var aPlFunction = WalkTree(function, context);
-                    AplFunction func = aPlFunction as AplFunction;
+                    AplFunction func = WalkTree(function, context) as AplFunction;
                     if (func != null)
                     {
                         return CurryDyadicFunction(func, operand, context);
