@@ -46,7 +46,7 @@ namespace AplSharp.Silverlight
 
             DisplayWelcomeMessage();
 
-            Overlay.Fill = new SolidColorBrush(Color.FromArgb((byte)10, (byte)0,(byte)0,(byte)0));
+            Overlay.Fill = new SolidColorBrush(Color.FromArgb(10, 0, 0, 0));
 
             SetFocusToInput();
         }
@@ -102,7 +102,7 @@ namespace AplSharp.Silverlight
         
         void Output_TextChanged(object sender, TextChangedEventArgs e)
         {
-            // HACH: Because the text we display resets itself!!
+            // HACK: Because the text we display resets itself!!
             // We need to stick in silverlight if the scrollbars ever disappears
             Output.SelectionStart = Output.Text.Length; 
         }
@@ -110,7 +110,7 @@ namespace AplSharp.Silverlight
         void Output_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             
-            // HACH: Because the text we display may resets itself!!
+            // HACK: Because the text we display may resets itself!!
             // We need to stick in silverlight if the scrollbars ever disappears
             Output.SelectionStart = Output.Text.Length; 
         }
@@ -237,7 +237,6 @@ namespace AplSharp.Silverlight
             Input.IsEnabled = true;
             Overlay.Cursor = null;
             OverlayControl.Cursor = null;
-            this.Cursor = null;
             Overlay.Visibility = System.Windows.Visibility.Collapsed;
             SetFocusToInput();
         }
@@ -283,16 +282,16 @@ namespace AplSharp.Silverlight
         private void ReplaceOutputText(String newText)
         {
             const int NUMBER_OF_LAST_LINES = 500;
-            int nbrOfLastLines = FindNthNewlineFromEnd(newText, NUMBER_OF_LAST_LINES);
+            int newlineIndex = FindNthNewlineFromEnd(newText, NUMBER_OF_LAST_LINES);
             // -1 means there are fewer than 500 newlines; 0 means the 500th is the first
             // character, so the text is kept whole.
-            if (nbrOfLastLines <= 0)
+            if (newlineIndex <= 0)
             {
                 Output.Text = newText;
             }
             else
             {
-                Output.Text = newText.Substring(nbrOfLastLines + 1);
+                Output.Text = newText.Substring(newlineIndex + 1);
             }
         }
 
