@@ -11,7 +11,7 @@ using Xunit;
 namespace AplSharp.Tests
 {
     /// <summary>
-    /// The application (jobs A1 to A9), started as the host starts it on the Silverlight stand-in.
+    /// The application, started as the host starts it on the Silverlight stand-in.
     /// </summary>
     public class AppTests : IDisposable
     {

@@ -6,8 +6,7 @@ using Xunit;
 namespace AplSharp.Tests
 {
     /// <summary>
-    /// The primitives (jobs I1 to I5), each expression run in a session and compared with what it
-    /// printed.
+    /// The primitives, each expression run in a session and compared with what it printed.
     /// </summary>
     public class PrimitiveTests
     {

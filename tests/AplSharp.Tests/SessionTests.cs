@@ -10,7 +10,7 @@ using Xunit;
 namespace AplSharp.Tests
 {
     /// <summary>
-    /// User-defined procedures, errors, display and background evaluation (jobs I7 to I10).
+    /// User-defined procedures, errors, display and background evaluation.
     /// </summary>
     public class SessionTests
     {
