@@ -107,7 +107,7 @@ namespace Telsalin.AplSharp.Interpreter
         {
             var result = (object)MissingValue.Singleton;
             var thisNode = node;
-            if (thisNode.Right.IsExpressionSeperator() &&
+            if (thisNode.Right.IsExpressionSeparator() &&
                 thisNode.Left.IsExpressionList())
             {
                 thisNode = thisNode.Left;

@@ -5,7 +5,7 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         /// <summary>
         /// Returns false for a null node rather than throwing.
         /// </summary>
-        public static bool IsExpressionSeperator(this Node node)
+        public static bool IsExpressionSeparator(this Node node)
         {
             return node != null && node.NodeType == NodeType.ExpressionSeparator;
         }
