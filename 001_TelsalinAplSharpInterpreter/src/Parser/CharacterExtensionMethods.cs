@@ -46,16 +46,14 @@ namespace Telsalin.AplSharp.Interpreter.Parser
         }
 
         /// <summary>
-        /// Only ASCII letters count: 97 to 122 is 'a' to 'z' and 65 to 90 is 'A' to 'Z'. Accented
-        /// and other Unicode letters return false.
+        /// Only ASCII letters count: 'a' to 'z' and 'A' to 'Z'. Accented and other Unicode letters
+        /// return false.
         /// </summary>
         public static bool IsLetter(this char character)
         {
-            // Include A-Z and lowercase
-            int chr = (int)character;
-            if (chr >= 97 && chr <= 122)
+            if (character >= 'a' && character <= 'z')
                 return true;
-            if (chr >= 65 && chr <= 90)
+            if (character >= 'A' && character <= 'Z')
                 return true;
             return false;
         }
