@@ -114,16 +114,16 @@ internal static partial class PrimitiveFunctions
  /// <summary>
  /// Builds the reversed axis list, e.g. rank 3 gives 2 1 0.
  /// </summary>
- private static IAplArray DefaultTransposeLeftArgument(IAplArray B)
- { int rb = B.Rank;
-   var rv = new AplArray(rb);
+ private static IAplArray DefaultTransposeLeftArgument(IAplArray array)
+ { int rank = array.Rank;
+   var axes = new AplArray(rank);
    int x = 0;
-   int y = rb - 1;
-   while (x < rb)
-   { rv.SetRavelValue(y, x);
+   int y = rank - 1;
+   while (x < rank)
+   { axes.SetRavelValue(y, x);
      x++;
      y--; }
-   return rv; }
+   return axes; }
     /// <summary>Tests whether the argument is the marker for an omitted left argument</summary>
     /// <param name="value">Object to test</param>
     /// <returns>True if the value is the marker for an omitted left argument; otherwise, false.</returns>

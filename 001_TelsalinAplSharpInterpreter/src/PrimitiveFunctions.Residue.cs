@@ -28,7 +28,7 @@ namespace Telsalin.AplSharp.Interpreter
         public static bool _Residue(bool left, bool right)
         {
             if (left)
-                return right && false;
+                return false;
             else if (right)
                 return true;
             else // both false
